@@ -1,0 +1,90 @@
+using System;
+using System.Reflection;
+
+using Lorvolin.CA.OutlookIntegration2007.InspectorRibbonTab;
+using Lorvolin.CA.OutlookIntegrationCommon.Interface;
+using Lorvolin.CA.OutlookIntegrationDataContracts;
+using Lorvolin.LoggerIF;
+
+
+namespace Lorvolin.CA.OutlookIntegration2007.CallControlRibbonItems
+{
+    /// <summary>
+    /// This class represents the Answer Button.
+    /// </summary>
+    public class AnswerCallRibbonItem : InspectorRibbonItems.AbstractCallControlRibbonItem
+    {
+        #region Constructor
+
+        /// <summary>
+        /// Initializes a new instance of the <see cref="AnswerCallRibbonItem"/> class
+        /// </summary>
+        /// <param name="ribbonTab">The ribbon tab that own this ribbon item.</param>
+        public AnswerCallRibbonItem(AbstractInspectorRibbonTab ribbonTab)
+            : base(ribbonTab, CallControlButtonType.Answer)
+        {
+            DebugLog.Instance.Enter(MethodBase.GetCurrentMethod());
+
+            this.FeatureName = "Call.Control.Answer";
+            this.Caption = OutlookIntegrationCommon.Language.OILanguageController.GetInstance.Call.AnswerCall;
+            this.Image = Properties.Resources.answer_png32;
+
+            DebugLog.Instance.Exit(MethodBase.GetCurrentMethod());
+        }
+
+        #endregion
+
+        #region Implemented abstract members of AbstractControlRibbonItem
+
+        /// <summary>
+        /// Does nothing unless a call is known and its CallId is non-empty, so pressing the button
+        /// with no current call is a silent no-op.
+        /// </summary>
+        public override void OnAction()
+        {
+            DebugLog.Instance.Enter(MethodBase.GetCurrentMethod());
+
+            try
+            {
+                // Both checks are needed: a null info or an empty CallId would otherwise reach
+                // AnswerCall with no call to answer.
+                if (this.currentCallControlInfo != null && !string.IsNullOrEmpty(this.currentCallControlInfo.CallId))
+                {
+                    WrappedInspector.Manager.ThisAddIn.Controller.CallManager.AnswerCall(this.currentCallControlInfo.CallId);
+                }
+            }
+            catch (NullReferenceException nullEx)
+            {
+                // A null anywhere in the chain to CallManager is logged only as a warning; any
+                // other failure is logged as an error and is never rethrown to the ribbon.
+                ErrorLog.Instance.Warning(MethodBase.GetCurrentMethod(), nullEx.Message, nullEx);
+            }
+            catch (Exception ex)
+            {
+                ErrorLog.Instance.Error(MethodBase.GetCurrentMethod(), ex.Message, ex);
+            }
+
+            DebugLog.Instance.Exit(MethodBase.GetCurrentMethod());
+        }
+
+        #endregion
+
+        #region Override Methods
+
+        /// <summary>
+        /// Re-reads the caption from the language controller before the base refresh so a language
+        /// switch takes effect on this button.
+        /// </summary>
+        protected override void UpdateLanguage()
+        {
+            DebugLog.Instance.Enter(MethodBase.GetCurrentMethod());
+
+            this.Caption = OutlookIntegrationCommon.Language.OILanguageController.GetInstance.Call.AnswerCall;
+            base.UpdateLanguage();
+
+            DebugLog.Instance.Exit(MethodBase.GetCurrentMethod());
+        }
+
+        #endregion
+    }
+}
