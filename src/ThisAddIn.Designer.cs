@@ -128,4 +128,14 @@ namespace Lorvolin.CA.OutlookIntegration2007
             base.OnShutdown();
         }
     }
+
+    [DebuggerNonUserCode]
+    internal sealed partial class Globals
+    {
+        private Globals()
+        {
+        }
+
+        internal static ThisAddIn ThisAddIn { get; set; }
+    }
 }

@@ -121,6 +121,103 @@ namespace Lorvolin.CA.OutlookIntegration2007
             }
             log.Exit(MethodBase.GetCurrentMethod());
         }
+
+        private void ThisAddIn_Startup(object sender, EventArgs e)
+        {
+            Logger log = ((Logger)LIF.DebugLog.Instance);
+            log.Enter(MethodBase.GetCurrentMethod());
+            // Each step is guarded on its own, so one failing step does not stop the others.
+            this.RunStep(() =>
+            {
+                this.controller = new Controller(this);
+                this.controller.Initialize();
+            });
+            this.RunStep(() =>
+            {
+                this.outlookContactManager = new OutlookContactManager(this);
+                this.emailManager = new EmailManager(this);
+                this.callUiManager = new CallUiManager(this);
+                this.contactMenuManager = new ContactMenuManager(this);
+                this.ribbonContactMenuManager = new RibbonContactMenuManager(this);
+            });
+            this.RunStep(() => this.emailManager.Initialize());
+            this.RunStep(() => this.callUiManager.Initialize());
+            this.RunStep(() => this.outlookContactManager.Initialize());
+            this.RunStep(() =>
+            {
+                this.inspectorManager = new InspectorManager(this);
+                this.inspectorManager.Initialize();
+                // The ribbon was asked for before Startup, while inspectorManager was still null.
+                this.InitializeRibbonManager();
+            });
+            this.RunStep(() =>
+            {
+                this.explorerManager = new ExplorerManager(this);
+                this.explorerManager.Initialize();
+            });
+            this.RunStep(() =>
+            {
+                this.explorers = this.Application.Explorers;
+                ((Outlook.ExplorersEvents_Event)this.explorers).NewExplorer += this.explorerManager.OnNewExplorer;
+                this.inspectors = this.Application.Inspectors;
+                ((Outlook.InspectorsEvents_Event)this.inspectors).NewInspector += this.inspectorManager.OnNewInspector;
+            });
+            this.RunStep(() =>
+            {
+                // The marker comes first: only a marked explorer gets the toolbar.
+                Outlook.Explorer activeExplorer = this.Application.ActiveExplorer();
+                if (activeExplorer != null)
+                {
+                    this.explorerManager.SetActiveMarker(activeExplorer);
+                    this.explorerManager.Add(activeExplorer);
+                }
+            });
+            this.RunStep(() =>
+            {
+                foreach (Outlook.Inspector inspector in this.inspectors)
+                {
+                    this.inspectorManager.OnNewInspector(inspector);
+                }
+            });
+            log.Exit(MethodBase.GetCurrentMethod());
+        }
+
+        private void ThisAddIn_Shutdown(object sender, EventArgs e)
+        {
+            Logger log = ((Logger)LIF.DebugLog.Instance);
+            log.Enter(MethodBase.GetCurrentMethod());
+            this.RunStep(() => ((Outlook.InspectorsEvents_Event)this.inspectors).NewInspector -= this.inspectorManager.OnNewInspector);
+            this.RunStep(() => ((Outlook.ExplorersEvents_Event)this.explorers).NewExplorer -= this.explorerManager.OnNewExplorer);
+            this.RunStep(() => this.inspectorManager.Deinitialize());
+            this.RunStep(() => this.explorerManager.Deinitialize());
+            this.RunStep(() =>
+            {
+                if (this.ribbonItemsManager != null)
+                {
+                    this.ribbonItemsManager.Deinitialize();
+                }
+            });
+            this.RunStep(() => this.callUiManager.Deinitialize());
+            this.RunStep(() => this.outlookContactManager.Deinitialize());
+            this.RunStep(() => this.emailManager.Deinitialize());
+            // The controller goes last: the steps above unsubscribe from its managers.
+            this.RunStep(() => this.controller.Deinitialize());
+            this.RunStep(() => System.Runtime.InteropServices.Marshal.ReleaseComObject(this.inspectors));
+            this.RunStep(() => System.Runtime.InteropServices.Marshal.ReleaseComObject(this.explorers));
+            log.Exit(MethodBase.GetCurrentMethod());
+        }
+
+        private void RunStep(Action step)
+        {
+            try
+            {
+                step();
+            }
+            catch (Exception ex)
+            {
+                ErrorLog.Instance.Error(MethodBase.GetCurrentMethod(), ex.Message, ex);
+            }
+        }
         #endregion
 
         #region "OutlookEntryPoint"

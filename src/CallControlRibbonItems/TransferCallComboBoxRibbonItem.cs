@@ -9,7 +9,6 @@ using Lorvolin.CA.OutlookIntegration2007.InspectorRibbonTab;
 using Lorvolin.CA.OutlookIntegrationDataContracts;
 using Lorvolin.CA.OutlookIntegrationCommon.AddIn;
 using Lorvolin.CA.OutlookIntegrationCommon.Language;
-using WrappedInspector.Manager;
 
 using Timer = System.Timers.Timer;
 using Lorvolin.LoggerIF;
@@ -38,7 +37,7 @@ namespace Lorvolin.CA.OutlookIntegration2007.CallControlRibbonItems
 			this.comboBoxText = string.Empty;
 			// The numbers are copied into a new list, so the reversal below leaves the settings'
 			// collection untouched. The last stored number becomes the first item.
-			this.transferNumberList = new List<string>(ThisAddIn.Controller.SettingsManager.GetTransferNumbers());
+			this.transferNumberList = new List<string>(WrappedInspector.Manager.ThisAddIn.Controller.SettingsManager.GetTransferNumbers());
 			this.transferNumberList.Reverse();
 			DebugLog.Instance.Exit(MethodBase.GetCurrentMethod());
 		}
@@ -124,8 +123,8 @@ namespace Lorvolin.CA.OutlookIntegration2007.CallControlRibbonItems
 					this.comboBoxText = transferDestination;
 					// The number is stored before the transfer is attempted, so it stays in the
 					// recent list even if TransferCall throws.
-					ThisAddIn.Controller.SettingsManager.UpdateTransferNumber(transferDestination);
-					ThisAddIn.Controller.CallManager.TransferCall(this.currentCallControlInfo.CallId, transferDestination);
+					WrappedInspector.Manager.ThisAddIn.Controller.SettingsManager.UpdateTransferNumber(transferDestination);
+					WrappedInspector.Manager.ThisAddIn.Controller.CallManager.TransferCall(this.currentCallControlInfo.CallId, transferDestination);
 					timerTransferClear.Start();
 				}
 			} catch (Exception exception) {

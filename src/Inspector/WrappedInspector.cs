@@ -59,9 +59,9 @@ namespace Lorvolin.CA.OutlookIntegration2007.Inspector
                     ribbonItemsManager = manager.ThisAddIn.RibbonItemsManager;
                     if (ribbonItemsManager != null && ribbonItemsManager.AddInspector(this))
                     {
-                        // Only phone panel windows open the call interface; a null windowType
+                        // Only contact windows open the call interface; a null windowType
                         // never matches.
-                        if (windowType == WindowType.PhonePanel)
+                        if (windowType == WindowType.CONTACTS)
                         {
                             manager.ThisAddIn.CallUiManager.ActivateCallUi(inspector);
                         }

@@ -1,9 +1,7 @@
 using System;
-using Microsoft.Office.Tools.Ribbon;
 using Lorvolin.CA.OutlookIntegration2007.Inspector;
 using Lorvolin.CA.OutlookIntegration2007.InspectorRibbonTab;
 using Lorvolin.CA.OutlookIntegrationDataContracts;
-using Lorvolin.CA.OutlookIntegration2007.Common;
 using Lorvolin.LoggerIF;
 using Lorvolin.CA.OutlookIntegrationCommon.Login;
 

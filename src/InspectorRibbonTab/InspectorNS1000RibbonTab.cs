@@ -94,13 +94,13 @@ namespace Lorvolin.CA.OutlookIntegration2007.InspectorRibbonTab
                     wrappedInspector.Manager.ThisAddIn.EmailManager.AttachmentManager.GetMessageType(
                             ((Outlook._Inspector)wrappedInspector.Inspector).CurrentItem);
 
-                // Only the keys for the message type are present: Voice and ErrorVoice give Sound,
-                // Fax gives Fax, Mix gives both, and any other type leaves the dictionary empty.
+                // Only the keys for the message type are present: Sound and DoubleSound give Sound,
+                // Fax gives Fax, FaxWithSound gives both, and any other type leaves the dictionary empty.
                 // Readers must check for the key, since the indexer throws when it is absent.
                 this.filePathCollection = new Dictionary<FileType, List<FileInfo>>();
-                if (this.MessageType == MessageType.Voice ||
-                    this.MessageType == MessageType.Mix ||
-                    this.MessageType == MessageType.ErrorVoice)
+                if (this.MessageType == MessageType.Sound ||
+                    this.MessageType == MessageType.FaxWithSound ||
+                    this.MessageType == MessageType.DoubleSound)
                 {
                     // 添付ファイルから音声ファイルのパスを取得
                  this.filePathCollection[FileType.Sound]=
@@ -108,7 +108,7 @@ namespace Lorvolin.CA.OutlookIntegration2007.InspectorRibbonTab
                              ((Outlook._Inspector)wrappedInspector.Inspector).CurrentItem);                               
                 }
                 if (this.MessageType == MessageType.Fax ||
-                    this.MessageType == MessageType.Mix)
+                    this.MessageType == MessageType.FaxWithSound)
                 {
                     // 添付ファイルから PDF ファイルのパスを取得
                     this.filePathCollection[FileType.Fax] =

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using System.Reflection;
-using Lorvolin.CA.OutlookIntegrationCommon.Features;
+using Lorvolin.CA.OutlookIntegrationCommon.Features.NS1000;
 using Lorvolin.CA.OutlookIntegrationCommon.Language;
 using Lorvolin.LoggerIF;
 using System.IO;
@@ -35,11 +35,11 @@ namespace Lorvolin.CA.OutlookIntegration2007.InspectorRibbonItems.NS1000RibbonIt
             // The menu then renders empty.
             if(ribbonTab != null && 
                 ribbonTab.FilePathCollection != null && 
-                ribbonTab.FilePathCollection.ContainsKey(NS1000.FileType.Sound))
+                ribbonTab.FilePathCollection.ContainsKey(FileType.Sound))
             {
                 // Holds the list reference taken at construction. If the collection's entry is
                 // later replaced, this item does not see the new list.
-                soundPathList = ribbonTab.FilePathCollection[NS1000.FileType.Sound];
+                soundPathList = ribbonTab.FilePathCollection[FileType.Sound];
             }
 
             DebugLog.Instance.Exit(MethodBase.GetCurrentMethod());

@@ -39,9 +39,9 @@ namespace Lorvolin.CA.OutlookIntegration2007.InspectorRibbonItems.NS1000RibbonIt
 
             // The list stays null when the tab or its collection is missing or has no Wav entry.
             // OnAction then does nothing instead of showing an error.
-            if(ribbonTab != null && ribbonTab.FilePathCollection != null && ribbonTab.FilePathCollection.ContainsKey(FileType.Wav))
+            if(ribbonTab != null && ribbonTab.FilePathCollection != null && ribbonTab.FilePathCollection.ContainsKey(FileType.Sound))
             {
-                this.soundPathList = ribbonTab.FilePathCollection[FileType.Wav];
+                this.soundPathList = ribbonTab.FilePathCollection[FileType.Sound];
             }
             DebugLog.Instance.Exit(MethodBase.GetCurrentMethod());
         }

@@ -1,0 +1,9 @@
+namespace Lorvolin.CA.OutlookIntegrationCommon.PresencePanel
+{
+    /// <summary>
+    /// Carries out the user's actions in the presence panel.
+    /// </summary>
+    public interface IPresencePanelController
+    {
+    }
+}
