@@ -37,7 +37,7 @@ namespace OfficeStandIn
             }
         }
 
-        /// <summary>The customUI root for a ribbon id; asked for and loaded (onLoad) the first time only. Null if none.</summary>
+        /// <summary>The customUI root for a ribbon id; asked for and loaded (onLoad) the first time only, once an add-in offers a ribbon. Null if none.</summary>
         internal XElement GetDocument(string ribbonId)
         {
             XElement document;
@@ -45,11 +45,11 @@ namespace OfficeStandIn
             {
                 return document;
             }
-            this.documents[ribbonId] = null;
             if (this.Extensibility == null)
             {
                 return null;
             }
+            this.documents[ribbonId] = null;
             try
             {
                 string xml = this.Extensibility.GetCustomUI(ribbonId);
@@ -58,11 +58,6 @@ namespace OfficeStandIn
                     return null;
                 }
                 document = XElement.Parse(xml);
-            }
-            catch (TargetInvocationException ex)
-            {
-                Console.Error.WriteLine("GetCustomUI(" + ribbonId + ") failed: " + ex.InnerException);
-                return null;
             }
             catch (Exception ex)
             {

@@ -1,0 +1,83 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Threading;
+using OutlookHost;
+using Xunit;
+
+namespace Lorvolin.CA.OutlookIntegration2007.Tests
+{
+    /// <summary>
+    /// The add-in loaded into the stand-in Outlook as the start loads it, on a UI thread with a message
+    /// loop, logged in as extension 201 on an in-process stand-in PBX server (202 and 203 also exist).
+    /// </summary>
+    public sealed class AddInFixture : IDisposable
+    {
+        public AddInFixture()
+        {
+            this.ConfigFolder = Path.Combine(Path.GetTempPath(), "oi-tests-" + Guid.NewGuid().ToString("N"));
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", this.ConfigFolder);
+            this.Pbx = new PbxServer.Server(0, new[] { "201:Alice:pw201", "202:Bob:pw202", "203:Carol:pw203" });
+            this.Pbx.Start();
+            this.WriteSettings("pw201");
+            this.Host = HostSession.Start(null);
+        }
+
+        public string ConfigFolder { get; private set; }
+
+        public PbxServer.Server Pbx { get; private set; }
+
+        public HostSession Host { get; private set; }
+
+        public string SettingsFile
+        {
+            get { return Path.Combine(this.ConfigFolder, "Lorvolin", "OutlookIntegration", "Settings.xml"); }
+        }
+
+        /// <summary>Runs a typed command of the start on the UI thread.</summary>
+        public string Run(string command)
+        {
+            return this.Host.Execute(command);
+        }
+
+        /// <summary>Quits Outlook and starts it again with the same settings folder.</summary>
+        public void Restart()
+        {
+            this.Run("quit");
+            this.Host = HostSession.Start(null);
+        }
+
+        /// <summary>Writes the settings that point the add-in at the stand-in server.</summary>
+        public void WriteSettings(string password)
+        {
+            Directory.CreateDirectory(Path.GetDirectoryName(this.SettingsFile));
+            File.WriteAllText(this.SettingsFile, "<Settings><ServerAddress>127.0.0.1</ServerAddress><ServerPort>" + this.Pbx.Port
+                + "</ServerPort><Extension>201</Extension><Password>" + password + "</Password></Settings>");
+        }
+
+        /// <summary>Polls the command's output until it contains the text, or fails after five seconds.</summary>
+        public string WaitFor(string command, string text)
+        {
+            Stopwatch watch = Stopwatch.StartNew();
+            string output = this.Run(command);
+            while (!output.Contains(text) && watch.ElapsedMilliseconds < 5000)
+            {
+                Thread.Sleep(50);
+                output = this.Run(command);
+            }
+            Assert.Contains(text, output);
+            return output;
+        }
+
+        public void Dispose()
+        {
+            this.Run("quit");
+            this.Pbx.Stop();
+        }
+    }
+
+    [CollectionDefinition("AddIn")]
+    public class AddInCollection : ICollectionFixture<AddInFixture>
+    {
+    }
+}
