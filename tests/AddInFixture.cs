@@ -40,11 +40,11 @@ namespace Lorvolin.CA.OutlookIntegration2007.Tests
             return this.Host.Execute(command);
         }
 
-        /// <summary>Quits Outlook and starts it again with the same settings folder.</summary>
-        public void Restart()
+        /// <summary>Quits Outlook and starts it again with the same settings folder (and a store file, or none).</summary>
+        public void Restart(string storeFile = null)
         {
             this.Run("quit");
-            this.Host = HostSession.Start(null);
+            this.Host = HostSession.Start(storeFile);
         }
 
         /// <summary>Writes the settings that point the add-in at the stand-in server.</summary>

@@ -152,11 +152,12 @@ namespace Lorvolin.CA.OutlookIntegrationCommon.AddIn
         }
 
         /// <summary>
-        /// Whether the call's card opens by itself: always, for saved and unknown contacts alike.
+        /// Whether the call's card opens by itself, for saved and unknown contacts alike: yes unless
+        /// the setting ShowContactOnCall is "false".
         /// </summary>
         protected bool DisplayCallControlToolBar(IAddIn addIn, CallControlInfo callControlInfo, bool contactSaved)
         {
-            return true;
+            return addIn.Controller.SettingsManager.GetData("ShowContactOnCall") != "false";
         }
 
         /// <summary>

@@ -3,6 +3,7 @@ using System.Reflection;
 using System.Windows.Forms;
 using Lorvolin.CA.OutlookIntegrationCommon.AddIn;
 using Lorvolin.CA.OutlookIntegrationCommon.Call;
+using Lorvolin.CA.OutlookIntegrationCommon.Connection;
 using Lorvolin.CA.OutlookIntegrationCommon.Features.NS1000;
 using Lorvolin.CA.OutlookIntegrationCommon.Interface;
 using Lorvolin.CA.OutlookIntegrationCommon.Login;
@@ -117,6 +118,12 @@ namespace Lorvolin.CA.OutlookIntegrationCommon.Controller
         public void Initialize()
         {
             DebugLog.Instance.Enter(MethodBase.GetCurrentMethod());
+            int port;
+            int.TryParse(this.settingsManager.GetData("ServerPort"), out port);
+            if (DataConnectorManager.Instance.Connect(this.settingsManager.GetData("ServerAddress"), port))
+            {
+                this.accountManager.Login();
+            }
             DebugLog.Instance.Exit(MethodBase.GetCurrentMethod());
         }
 
@@ -126,6 +133,10 @@ namespace Lorvolin.CA.OutlookIntegrationCommon.Controller
         public void Deinitialize()
         {
             DebugLog.Instance.Enter(MethodBase.GetCurrentMethod());
+            this.accountManager.Logout();
+            this.callManager.Deinitialize();
+            this.presenceManager.Deinitialize();
+            DataConnectorManager.Instance.Disconnect();
             DebugLog.Instance.Exit(MethodBase.GetCurrentMethod());
         }
     }

@@ -73,5 +73,26 @@ namespace Lorvolin.CA.OutlookIntegrationCommon.Language
 
         /// <summary>Caption of the memo button.</summary>
         public string WriteMemo { get { return "Memo"; } }
+
+        /// <summary>Label of the redirect dialog's number field.</summary>
+        public string RedirectTo { get { return "Redirect to:"; } }
+
+        /// <summary>Call history column: when the call began.</summary>
+        public string HistoryTime { get { return "Time"; } }
+
+        /// <summary>Call history column: incoming or outgoing.</summary>
+        public string HistoryDirection { get { return "Direction"; } }
+
+        /// <summary>Call history column: the other party's number.</summary>
+        public string HistoryNumber { get { return "Number"; } }
+
+        /// <summary>Call history column: the other party's contact name.</summary>
+        public string HistoryName { get { return "Name"; } }
+
+        /// <summary>Call history direction of a call that rang here.</summary>
+        public string Incoming { get { return "Incoming"; } }
+
+        /// <summary>Call history direction of a call made from here.</summary>
+        public string Outgoing { get { return "Outgoing"; } }
     }
 }

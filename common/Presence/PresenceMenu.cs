@@ -7,7 +7,8 @@ using Lorvolin.LoggerIF;
 namespace Lorvolin.CA.OutlookIntegrationCommon.Presence
 {
     /// <summary>
-    /// The popup of the statuses the user may choose.
+    /// The popup of the statuses the user may choose; choosing one sets the user's presence. Use
+    /// it on the UI thread.
     /// </summary>
     public class PresenceMenu
     {
@@ -45,7 +46,31 @@ namespace Lorvolin.CA.OutlookIntegrationCommon.Presence
         /// </summary>
         public void Show(List<PresenceStatus> statuses, int left, int top)
         {
-            throw new NotImplementedException();
+            DebugLog.Instance.Enter(MethodBase.GetCurrentMethod());
+            this.ClearAll();
+            foreach (PresenceStatus status in statuses)
+            {
+                this.menu.Items.Add(status.Status, status.PresenceImage, (sender, e) => this.SetStatus(status));
+            }
+            this.menu.Show(left, top);
+            DebugLog.Instance.Exit(MethodBase.GetCurrentMethod());
+        }
+
+        /// <summary>
+        /// Sets the chosen status as the user's presence.
+        /// </summary>
+        private void SetStatus(PresenceStatus status)
+        {
+            DebugLog.Instance.Enter(MethodBase.GetCurrentMethod());
+            try
+            {
+                this.controller.PresenceManager.SetPresenceStatus(status);
+            }
+            catch (Exception ex)
+            {
+                ErrorLog.Instance.Error(MethodBase.GetCurrentMethod(), ex.Message, ex);
+            }
+            DebugLog.Instance.Exit(MethodBase.GetCurrentMethod());
         }
     }
 }

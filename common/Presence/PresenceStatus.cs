@@ -13,10 +13,10 @@ namespace Lorvolin.CA.OutlookIntegrationCommon.Presence
         /// <summary>The absence message; shown instead of the status when set.</summary>
         public string AbsentMessage { get; set; }
 
-        /// <summary>The status picture; may be null.</summary>
+        /// <summary>The status picture.</summary>
         public Image PresenceImage { get; set; }
 
-        /// <summary>The mask of the status picture; may be null.</summary>
+        /// <summary>The mask of the status picture (black: drawn, white: transparent).</summary>
         public Image PresenceImageMask { get; set; }
     }
 }

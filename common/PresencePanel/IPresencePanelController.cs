@@ -5,5 +5,9 @@ namespace Lorvolin.CA.OutlookIntegrationCommon.PresencePanel
     /// </summary>
     public interface IPresencePanelController
     {
+        /// <summary>
+        /// Calls the extension.
+        /// </summary>
+        void CallExtension(string extension);
     }
 }

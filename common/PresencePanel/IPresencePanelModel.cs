@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+
 namespace Lorvolin.CA.OutlookIntegrationCommon.PresencePanel
 {
     /// <summary>
@@ -5,6 +7,16 @@ namespace Lorvolin.CA.OutlookIntegrationCommon.PresencePanel
     /// </summary>
     public interface IPresencePanelModel
     {
+        /// <summary>
+        /// Raised when an extension's presence changed, on the connection's thread.
+        /// </summary>
+        event ExtensionPresenceEventHandler PresenceUpdated;
+
+        /// <summary>
+        /// Every extension's presence, ordered by extension.
+        /// </summary>
+        List<ExtensionPresence> Presences { get; }
+
         /// <summary>
         /// Sets the source of the colleagues' presence.
         /// </summary>

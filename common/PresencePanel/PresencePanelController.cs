@@ -1,3 +1,7 @@
+using System;
+using System.Reflection;
+using Lorvolin.LoggerIF;
+
 namespace Lorvolin.CA.OutlookIntegrationCommon.PresencePanel
 {
     /// <summary>
@@ -13,6 +17,23 @@ namespace Lorvolin.CA.OutlookIntegrationCommon.PresencePanel
         public PresencePanelController(Controller.Controller controller)
         {
             this.controller = controller;
+        }
+
+        /// <summary>
+        /// Calls the extension.
+        /// </summary>
+        public void CallExtension(string extension)
+        {
+            DebugLog.Instance.Enter(MethodBase.GetCurrentMethod());
+            try
+            {
+                this.controller.CallManager.MakeCall(extension);
+            }
+            catch (Exception exception)
+            {
+                ErrorLog.Instance.Error(MethodBase.GetCurrentMethod(), exception.Message, exception);
+            }
+            DebugLog.Instance.Exit(MethodBase.GetCurrentMethod());
         }
     }
 }

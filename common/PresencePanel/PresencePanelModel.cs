@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+
 namespace Lorvolin.CA.OutlookIntegrationCommon.PresencePanel
 {
     /// <summary>
@@ -6,6 +8,23 @@ namespace Lorvolin.CA.OutlookIntegrationCommon.PresencePanel
     public class PresencePanelModel : IPresencePanelModel
     {
         private PresencePanelManager provider;
+
+        /// <summary>
+        /// Raised when an extension's presence changed, on the connection's thread.
+        /// </summary>
+        public event ExtensionPresenceEventHandler PresenceUpdated
+        {
+            add { this.provider.PresenceUpdated += value; }
+            remove { this.provider.PresenceUpdated -= value; }
+        }
+
+        /// <summary>
+        /// Every extension's presence, ordered by extension.
+        /// </summary>
+        public List<ExtensionPresence> Presences
+        {
+            get { return this.provider.Presences; }
+        }
 
         /// <summary>
         /// Sets the source of the colleagues' presence.

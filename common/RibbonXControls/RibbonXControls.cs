@@ -35,6 +35,26 @@ namespace Lorvolin.CA.OutlookIntegrationCommon.RibbonXControls
         }
 
         /// <summary>
+        /// A menu separator showing a title; every attribute value is escaped.
+        /// </summary>
+        public static string CreateRibbonXmlMenuSeparator(string id, string title)
+        {
+            return "<menuSeparator id=\"" + SecurityElement.Escape(id) + "\" title=\"" + SecurityElement.Escape(title) + "\"/>";
+        }
+
+        /// <summary>
+        /// A menu button with a fixed label and an image callback; every attribute value is escaped.
+        /// </summary>
+        public static string CreateRibbonXmlButton(string id, string label, string getImageCallback, string onActionCallback, string tag)
+        {
+            return "<button id=\"" + SecurityElement.Escape(id) +
+                "\" label=\"" + SecurityElement.Escape(label) +
+                "\" getImage=\"" + SecurityElement.Escape(getImageCallback) +
+                "\" onAction=\"" + SecurityElement.Escape(onActionCallback) +
+                "\" tag=\"" + SecurityElement.Escape(tag) + "\"/>";
+        }
+
+        /// <summary>
         /// A menu button whose label comes from a callback; every attribute value is escaped.
         /// </summary>
         public static string CreateRibbonXmlButtonWithCallbackLabel(string id, string getLabelCallback, string visible, string enabled, string onActionCallback, string tag)

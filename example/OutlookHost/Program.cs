@@ -6,7 +6,7 @@ namespace OutlookHost
     /// <summary>
     /// The start: plays Outlook 2007 with the add-in loaded. Usage: OutlookHost.exe [STOREFILE].
     /// Reads commands from stdin (items, contact, mail, distlist, delete, select, toolbar, click, type,
-    /// open, windows, ribbon, press, menu, pick, combo, close, forms, button, fill, quit) and prints
+    /// open, windows, ribbon, press, menu, pick, combo, close, forms, button, fill, menus, choose, quit) and prints
     /// what a user would see.
     /// </summary>
     public static class Program

@@ -96,6 +96,28 @@ namespace Lorvolin.CA.OutlookIntegration2007.ExplorerCommandBarItem
         }
 
         /// <summary>
+        /// Connects the base events and the button's Click.
+        /// </summary>
+        protected override void ConnectEvents()
+        {
+            DebugLog.Instance.Enter(System.Reflection.MethodBase.GetCurrentMethod());
+            base.ConnectEvents();
+            this.button.Click += this.ButtonClicked;
+            DebugLog.Instance.Exit(System.Reflection.MethodBase.GetCurrentMethod());
+        }
+
+        /// <summary>
+        /// Disconnects the button's Click and the base events.
+        /// </summary>
+        protected override void DisconnectEvents()
+        {
+            DebugLog.Instance.Enter(System.Reflection.MethodBase.GetCurrentMethod());
+            this.button.Click -= this.ButtonClicked;
+            base.DisconnectEvents();
+            DebugLog.Instance.Exit(System.Reflection.MethodBase.GetCurrentMethod());
+        }
+
+        /// <summary>
         /// Eventhandler of common requestButton
         /// </summary>
         /// <param name="ctrl">Instance of CommandBarButton</param>

@@ -154,6 +154,31 @@ namespace Lorvolin.CA.OutlookIntegration2007.ExplorerCommandBarItem
             DebugLog.Instance.Exit(MethodBase.GetCurrentMethod());
         }
 
+        /// <summary>
+        /// Connects the base events, the button's Click and the call manager's
+        /// CallAvailabiltyUpdated.
+        /// </summary>
+        protected override void ConnectEvents()
+        {
+            DebugLog.Instance.Enter(MethodBase.GetCurrentMethod());
+            base.ConnectEvents();
+            this.button.Click += this.ButtonClicked;
+            this.CommandBar.WrappedExplorer.Manager.ThisAddIn.Controller.CallManager.CallAvailabiltyUpdated += this.CallManager_CallAvailabiltyUpdated;
+            DebugLog.Instance.Exit(MethodBase.GetCurrentMethod());
+        }
+
+        /// <summary>
+        /// Disconnects the item's own handlers and the base events.
+        /// </summary>
+        protected override void DisconnectEvents()
+        {
+            DebugLog.Instance.Enter(MethodBase.GetCurrentMethod());
+            this.button.Click -= this.ButtonClicked;
+            this.CommandBar.WrappedExplorer.Manager.ThisAddIn.Controller.CallManager.CallAvailabiltyUpdated -= this.CallManager_CallAvailabiltyUpdated;
+            base.DisconnectEvents();
+            DebugLog.Instance.Exit(MethodBase.GetCurrentMethod());
+        }
+
         private void ButtonClicked(Microsoft.Office.Core.CommandBarButton ctrl, ref bool CancelDefault)
         {
             DebugLog.Instance.Enter(MethodBase.GetCurrentMethod());

@@ -84,6 +84,33 @@ namespace Lorvolin.CA.OutlookIntegration2007.ExplorerCommandBarItem
 			DebugLog.Instance.Exit(MethodBase.GetCurrentMethod());
 		}
 
+		/// <summary>
+		/// Connects the base events, the button's Click, the selection timer and the explorer's
+		/// SelectionChange.
+		/// </summary>
+		protected override void ConnectEvents()
+		{
+			DebugLog.Instance.Enter(MethodBase.GetCurrentMethod());
+			base.ConnectEvents();
+			this.button.Click += this.ButtonClicked;
+			this.checkSelectionTimer.Elapsed += this.CheckSelectionTimer_Elapsed;
+			((ExplorerEvents_10_Event)this.CommandBar.WrappedExplorer.Explorer).SelectionChange += this.ExplorerSelectionChanged;
+			DebugLog.Instance.Exit(MethodBase.GetCurrentMethod());
+		}
+
+		/// <summary>
+		/// Disconnects the item's own handlers and the base events.
+		/// </summary>
+		protected override void DisconnectEvents()
+		{
+			DebugLog.Instance.Enter(MethodBase.GetCurrentMethod());
+			this.button.Click -= this.ButtonClicked;
+			this.checkSelectionTimer.Elapsed -= this.CheckSelectionTimer_Elapsed;
+			((ExplorerEvents_10_Event)this.CommandBar.WrappedExplorer.Explorer).SelectionChange -= this.ExplorerSelectionChanged;
+			base.DisconnectEvents();
+			DebugLog.Instance.Exit(MethodBase.GetCurrentMethod());
+		}
+
 		protected override bool CheckEnabled()
 		{
 			DebugLog.Instance.Enter(MethodBase.GetCurrentMethod());

@@ -11,6 +11,7 @@ namespace Lorvolin.CA.OutlookIntegration2007.ExplorerCommandBarItem
     using Microsoft.Office.Core;
 
     using Lorvolin.CA.OutlookIntegration2007.ExplorerCommandBars;
+    using Lorvolin.CA.OutlookIntegrationCommon.AddIn;
     using Lorvolin.CA.OutlookIntegrationCommon.Common;
     using Lorvolin.CA.OutlookIntegrationCommon.Language;
     using Lorvolin.LoggerIF;
@@ -159,6 +160,35 @@ namespace Lorvolin.CA.OutlookIntegration2007.ExplorerCommandBarItem
             DebugLog.Instance.Enter(MethodBase.GetCurrentMethod());
             this.Caption = OILanguageController.GetInstance.Call.Dial;
             this.TooltipText = OILanguageController.GetInstance.Call.Dial;
+            DebugLog.Instance.Exit(MethodBase.GetCurrentMethod());
+        }
+
+        /// <summary>
+        /// Connects the base events, the dial box's Change, the clear timer, the dialled numbers
+        /// and the login status.
+        /// </summary>
+        protected override void ConnectEvents()
+        {
+            DebugLog.Instance.Enter(MethodBase.GetCurrentMethod());
+            base.ConnectEvents();
+            this.comboBox.Change += this.ComboBoxChanged;
+            this.timerDialClear.Elapsed += this.TimerDialClearElapsed;
+            SettingsManager.DialedNumbersUpdated += this.SettingsManagerDialedNumbersUpdated;
+            this.CommandBar.WrappedExplorer.Manager.ThisAddIn.Controller.AccountManager.LoginStatusChanged += this.AccountManager_LoginStatusChanged;
+            DebugLog.Instance.Exit(MethodBase.GetCurrentMethod());
+        }
+
+        /// <summary>
+        /// Disconnects the item's own handlers and the base events.
+        /// </summary>
+        protected override void DisconnectEvents()
+        {
+            DebugLog.Instance.Enter(MethodBase.GetCurrentMethod());
+            this.comboBox.Change -= this.ComboBoxChanged;
+            this.timerDialClear.Elapsed -= this.TimerDialClearElapsed;
+            SettingsManager.DialedNumbersUpdated -= this.SettingsManagerDialedNumbersUpdated;
+            this.CommandBar.WrappedExplorer.Manager.ThisAddIn.Controller.AccountManager.LoginStatusChanged -= this.AccountManager_LoginStatusChanged;
+            base.DisconnectEvents();
             DebugLog.Instance.Exit(MethodBase.GetCurrentMethod());
         }
 

@@ -83,6 +83,28 @@ namespace Lorvolin.CA.OutlookIntegration2007.ExplorerCommandBarItem
             DebugLog.Instance.Exit(MethodBase.GetCurrentMethod());
         }
 
+        /// <summary>
+        /// Connects the base events and the button's Click.
+        /// </summary>
+        protected override void ConnectEvents()
+        {
+            DebugLog.Instance.Enter(MethodBase.GetCurrentMethod());
+            base.ConnectEvents();
+            this.button.Click += this.ButtonClicked;
+            DebugLog.Instance.Exit(MethodBase.GetCurrentMethod());
+        }
+
+        /// <summary>
+        /// Disconnects the button's Click and the base events.
+        /// </summary>
+        protected override void DisconnectEvents()
+        {
+            DebugLog.Instance.Enter(MethodBase.GetCurrentMethod());
+            this.button.Click -= this.ButtonClicked;
+            base.DisconnectEvents();
+            DebugLog.Instance.Exit(MethodBase.GetCurrentMethod());
+        }
+
         private void ButtonClicked(CommandBarButton ctrl, ref bool cancelDefault)
         {
             DebugLog.Instance.Enter(MethodBase.GetCurrentMethod());

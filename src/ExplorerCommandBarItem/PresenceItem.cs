@@ -131,6 +131,32 @@ namespace Lorvolin.CA.OutlookIntegration2007.ExplorerCommandBarItem
             this.UpdateUI();
         }
 
+        /// <summary>
+        /// Connects the base events, the button's Click and the panel's events.
+        /// </summary>
+        protected override void ConnectEvents()
+        {
+            DebugLog.Instance.Enter(MethodInfo.GetCurrentMethod());
+            base.ConnectEvents();
+            this.button.Click += this.Button_Click;
+            this.panelManager.PanelOrientationClosed += this.PanelMgr_PanelOrientationClosed;
+            this.panelManager.PanelOrientationUpdated += this.PanelMgr_PanelOrientationUpdated;
+            DebugLog.Instance.Exit(MethodInfo.GetCurrentMethod());
+        }
+
+        /// <summary>
+        /// Disconnects the item's own handlers and the base events.
+        /// </summary>
+        protected override void DisconnectEvents()
+        {
+            DebugLog.Instance.Enter(MethodInfo.GetCurrentMethod());
+            this.button.Click -= this.Button_Click;
+            this.panelManager.PanelOrientationClosed -= this.PanelMgr_PanelOrientationClosed;
+            this.panelManager.PanelOrientationUpdated -= this.PanelMgr_PanelOrientationUpdated;
+            base.DisconnectEvents();
+            DebugLog.Instance.Exit(MethodInfo.GetCurrentMethod());
+        }
+
         #region Private Method
 
         /// <summary>

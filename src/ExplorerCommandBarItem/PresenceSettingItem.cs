@@ -138,6 +138,31 @@ namespace Lorvolin.CA.OutlookIntegration2007.ExplorerCommandBarItem
         }
 
         /// <summary>
+        /// Connects the base events, the button's Click and the presence manager's
+        /// OwnPresenceStatusUpdated.
+        /// </summary>
+        protected override void ConnectEvents()
+        {
+            DebugLog.Instance.Enter(MethodBase.GetCurrentMethod());
+            base.ConnectEvents();
+            this.button.Click += this.ButtonClicked;
+            this.CommandBar.WrappedExplorer.Manager.ThisAddIn.Controller.PresenceManager.OwnPresenceStatusUpdated += this.OwnPresenceStatusUpdated;
+            DebugLog.Instance.Exit(MethodBase.GetCurrentMethod());
+        }
+
+        /// <summary>
+        /// Disconnects the item's own handlers and the base events.
+        /// </summary>
+        protected override void DisconnectEvents()
+        {
+            DebugLog.Instance.Enter(MethodBase.GetCurrentMethod());
+            this.button.Click -= this.ButtonClicked;
+            this.CommandBar.WrappedExplorer.Manager.ThisAddIn.Controller.PresenceManager.OwnPresenceStatusUpdated -= this.OwnPresenceStatusUpdated;
+            base.DisconnectEvents();
+            DebugLog.Instance.Exit(MethodBase.GetCurrentMethod());
+        }
+
+        /// <summary>
         /// Opens the presence menu just below the button, using the button's left edge and its
         /// bottom (Top + Height).
         /// </summary>

@@ -1,5 +1,6 @@
-using System;
+using System.IO;
 using System.Reflection;
+using Lorvolin.CA.OutlookIntegrationCommon.Connection;
 using Lorvolin.LoggerIF;
 
 namespace Lorvolin.CA.OutlookIntegrationCommon.Features.NS1000
@@ -26,15 +27,17 @@ namespace Lorvolin.CA.OutlookIntegrationCommon.Features.NS1000
         /// </summary>
         public void CallUma(string fileName)
         {
-            throw new NotImplementedException();
+            DebugLog.Instance.Enter(MethodBase.GetCurrentMethod());
+            DataConnectorManager.Instance.Send("PLAYVM", fileName);
+            DebugLog.Instance.Exit(MethodBase.GetCurrentMethod());
         }
 
         /// <summary>
-        /// The label of a voice message's menu entry, from its file name.
+        /// The label of a voice message's menu entry: its file name without the extension.
         /// </summary>
         public string GetVoiceMessageType(string fileName)
         {
-            throw new NotImplementedException();
+            return Path.GetFileNameWithoutExtension(fileName);
         }
     }
 }

@@ -135,10 +135,10 @@ namespace OfficeStandIn
             remove { this.closeHandlers -= value; }
         }
 
-        /// <summary>The item shown.</summary>
+        /// <summary>The item shown; a closed window shows none.</summary>
         public object CurrentItem
         {
-            get { return this.item; }
+            get { return this.closed ? null : this.item; }
         }
 
         /// <summary>The item shown, typed.</summary>
