@@ -3,6 +3,7 @@ using System.Reflection;
 using System.Windows.Forms;
 using Lorvolin.CA.OutlookIntegrationCommon.Language;
 using Lorvolin.CA.OutlookIntegrationDataContracts;
+using Lorvolin.CA.OutlookIntegrationCommon.Common;
 using Lorvolin.LoggerIF;
 
 namespace Lorvolin.CA.OutlookIntegrationCommon.Call
@@ -11,37 +12,8 @@ namespace Lorvolin.CA.OutlookIntegrationCommon.Call
     /// The popup listing the active calls, each as its name and status; choosing one shows the
     /// call's contact window. Use it on the UI thread.
     /// </summary>
-    public class CallMenu
+    public class CallMenu : AbstractPopupMenu
     {
-        private readonly ContextMenuStrip menu = new ContextMenuStrip();
-        private Controller.Controller controller;
-
-        /// <summary>
-        /// Sets the controller the menu's actions go through.
-        /// </summary>
-        public void SetController(Controller.Controller controller)
-        {
-            this.controller = controller;
-        }
-
-        /// <summary>
-        /// Drops the controller.
-        /// </summary>
-        public void ResetController()
-        {
-            this.controller = null;
-        }
-
-        /// <summary>
-        /// Removes every call from the menu.
-        /// </summary>
-        public void ClearAll()
-        {
-            DebugLog.Instance.Enter(MethodBase.GetCurrentMethod());
-            this.menu.Items.Clear();
-            DebugLog.Instance.Exit(MethodBase.GetCurrentMethod());
-        }
-
         /// <summary>
         /// Adds a call as "name - status"; the name is the call's contact name, else its number.
         /// </summary>

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Reflection;
 using System.Windows.Forms;
+using Lorvolin.CA.OutlookIntegrationCommon.Common;
 using Lorvolin.LoggerIF;
 
 namespace Lorvolin.CA.OutlookIntegrationCommon.Presence
@@ -10,37 +11,8 @@ namespace Lorvolin.CA.OutlookIntegrationCommon.Presence
     /// The popup of the statuses the user may choose; choosing one sets the user's presence. Use
     /// it on the UI thread.
     /// </summary>
-    public class PresenceMenu
+    public class PresenceMenu : AbstractPopupMenu
     {
-        private readonly ContextMenuStrip menu = new ContextMenuStrip();
-        private Controller.Controller controller;
-
-        /// <summary>
-        /// Sets the controller the menu's actions go through.
-        /// </summary>
-        public void SetController(Controller.Controller controller)
-        {
-            this.controller = controller;
-        }
-
-        /// <summary>
-        /// Drops the controller.
-        /// </summary>
-        public void ResetController()
-        {
-            this.controller = null;
-        }
-
-        /// <summary>
-        /// Removes every status from the menu.
-        /// </summary>
-        public void ClearAll()
-        {
-            DebugLog.Instance.Enter(MethodBase.GetCurrentMethod());
-            this.menu.Items.Clear();
-            DebugLog.Instance.Exit(MethodBase.GetCurrentMethod());
-        }
-
         /// <summary>
         /// Shows the statuses at the screen point; choosing one sets the user's presence.
         /// </summary>
