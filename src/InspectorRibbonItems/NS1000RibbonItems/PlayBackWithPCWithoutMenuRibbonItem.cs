@@ -37,7 +37,7 @@ namespace Lorvolin.CA.OutlookIntegration2007.InspectorRibbonItems.NS1000RibbonIt
             Caption = OILanguageController.GetInstance.NS1000.PlaybackWithPC;
             Image = Resources.playbackPC_png32;
 
-            // The list stays null when the tab or its collection is missing or has no Wav entry.
+            // The list stays null when the tab or its collection is missing or has no Sound entry.
             // OnAction then does nothing instead of showing an error.
             if(ribbonTab != null && ribbonTab.FilePathCollection != null && ribbonTab.FilePathCollection.ContainsKey(FileType.Sound))
             {
