@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Threading;
 using OutlookHost;
 using Xunit;
@@ -58,15 +59,56 @@ namespace Lorvolin.CA.OutlookIntegration2007.Tests
         /// <summary>Polls the command's output until it contains the text, or fails after five seconds.</summary>
         public string WaitFor(string command, string text)
         {
+            return this.Eventually(() => this.Run(command), output => output.Contains(text));
+        }
+
+        /// <summary>Polls the server's list of calls until it contains the text.</summary>
+        public string WaitForCalls(string text)
+        {
+            return this.Eventually(() => this.Pbx.Execute("calls"), output => output.Contains(text));
+        }
+
+        /// <summary>Reads until the reading is done, or fails after five seconds; returns the last reading.</summary>
+        public string Eventually(Func<string> read, Func<string, bool> done)
+        {
             Stopwatch watch = Stopwatch.StartNew();
-            string output = this.Run(command);
-            while (!output.Contains(text) && watch.ElapsedMilliseconds < 5000)
+            string output = read();
+            while (!done(output) && watch.ElapsedMilliseconds < 5000)
             {
                 Thread.Sleep(50);
-                output = this.Run(command);
+                output = read();
             }
-            Assert.Contains(text, output);
+            Assert.True(done(output), output);
             return output;
+        }
+
+        /// <summary>The number of the first item whose line in the start's `items` contains the text.</summary>
+        public string ItemNumber(string text)
+        {
+            return this.Run("items").Split('\n').First(line => line.Contains(text)).Split(' ')[0];
+        }
+
+        /// <summary>Runs the action and returns what the server logs until the awaited text and a little after.</summary>
+        public string ServerLog(Action action, string awaited)
+        {
+            TextWriter before = this.Pbx.Log;
+            StringWriter text = new StringWriter();
+            TextWriter log = TextWriter.Synchronized(text);
+            this.Pbx.Log = log;
+            try
+            {
+                action();
+                this.Eventually(() => { lock (log) { return text.ToString(); } }, output => output.Contains(awaited));
+                Thread.Sleep(200);
+                lock (log)
+                {
+                    return text.ToString();
+                }
+            }
+            finally
+            {
+                this.Pbx.Log = before;
+            }
         }
 
         public void Dispose()

@@ -58,7 +58,7 @@ namespace Lorvolin.CA.OutlookIntegration2007.Tests
             this.fixture.WaitFor("windows", "inspector contact  | 04661002 |");
             this.WaitForButton("Answer", "Answer", true);
             this.fixture.Pbx.Execute("hangup " + id);
-            Eventually(() => this.fixture.Run("windows"), text => !text.Contains("04661002"));
+            this.fixture.Eventually(() => this.fixture.Run("windows"), text => !text.Contains("04661002"));
         }
 
         [Fact]
@@ -91,7 +91,7 @@ namespace Lorvolin.CA.OutlookIntegration2007.Tests
                 this.AnswerNewCall("0466100" + target);
                 this.fixture.Run("combo TransferCallComboBox \"  \"");
                 this.fixture.Run("combo TransferCallComboBox " + target);
-                this.WaitForPbx(target + " IncomingRinging 0466100" + target);
+                this.fixture.WaitForCalls(target + " IncomingRinging 0466100" + target);
                 this.WaitForButton("CallStatus", "Connected", false);
                 this.fixture.Run("close");
             }
@@ -109,8 +109,8 @@ namespace Lorvolin.CA.OutlookIntegration2007.Tests
             Assert.Equal("(a dialog waits: see forms)", this.fixture.Run("press RedirectCall"));
             this.fixture.Run("fill 202");
             this.fixture.Run("button OK");
-            this.WaitForPbx("202 IncomingRinging 04661005");
-            Eventually(() => this.fixture.Run("windows"), text => !text.Contains("04661005"));
+            this.fixture.WaitForCalls("202 IncomingRinging 04661005");
+            this.fixture.Eventually(() => this.fixture.Run("windows"), text => !text.Contains("04661005"));
         }
 
         [Fact]
@@ -128,10 +128,10 @@ namespace Lorvolin.CA.OutlookIntegration2007.Tests
         {
             this.AnswerNewCall("04661007");
             this.fixture.Run("press ParkCall");
-            this.WaitForPbx("parked: 04661007");
+            this.fixture.WaitForCalls("parked: 04661007");
             this.fixture.Run("close");
             this.fixture.Run("click CA_exp_ParkRetrieve");
-            this.WaitForPbx("201 Talking 04661007");
+            this.fixture.WaitForCalls("201 Talking 04661007");
         }
 
         [Fact]
@@ -155,7 +155,7 @@ namespace Lorvolin.CA.OutlookIntegration2007.Tests
         {
             this.fixture.Run("contact \"Hand Lee\" 0466-1009");
             this.fixture.Run("type CA_exp_CallComboBox 04661009");
-            this.WaitForPbx("201 OutgoingRinging 04661009");
+            this.fixture.WaitForCalls("201 OutgoingRinging 04661009");
             this.fixture.Run("open " + this.fixture.Run("items").Split('\n').Length);
             this.WaitForButton("CallStatus", "Ringing", true);
             this.fixture.Run("press HangUp");
@@ -167,22 +167,10 @@ namespace Lorvolin.CA.OutlookIntegration2007.Tests
         public void NameQueryOfSeveralNumbersIsAnsweredOncePerNumberAndEmptyWhenUnknown()
         {
             this.fixture.Run("contact \"Nina Query\" 0466-1010");
-            StringWriter text = new StringWriter();
-            TextWriter log = TextWriter.Synchronized(text);
-            TextWriter before = this.fixture.Pbx.Log;
-            this.fixture.Pbx.Log = log;
-            try
-            {
-                this.fixture.Pbx.Execute("query 04661010 04669999 04661010");
-                // Add-ins quit earlier in this process also answer, with empty names: their Deinitialize
-                // stops at Marshal.ReleaseComObject on the stand-in before it unsubscribes.
-                Eventually(() => { lock (log) { return text.ToString(); } }, output => output.Contains("<- 201 NAMES 04661010 Nina Query"));
-            }
-            finally
-            {
-                this.fixture.Pbx.Log = before;
-            }
-            Assert.Contains("<- 201 NAMES 04661010 Nina Query 04669999 " + Environment.NewLine, text.ToString());
+            // Add-ins quit earlier in this process also answer, with empty names: their Deinitialize
+            // stops at Marshal.ReleaseComObject on the stand-in before it unsubscribes.
+            string log = this.fixture.ServerLog(() => this.fixture.Pbx.Execute("query 04661010 04669999 04661010"), "<- 201 NAMES 04661010 Nina Query");
+            Assert.Contains("<- 201 NAMES 04661010 Nina Query 04669999 " + Environment.NewLine, log);
         }
 
         /// <summary>A call from the number rings at 201; answers its id.</summary>
@@ -203,23 +191,6 @@ namespace Lorvolin.CA.OutlookIntegration2007.Tests
         private void WaitForButton(string tag, string label, bool visible)
         {
             this.fixture.WaitFor("ribbon", tag + " label=\"" + label + "\" visible=" + (visible ? "true" : "false"));
-        }
-
-        private void WaitForPbx(string text)
-        {
-            Eventually(() => this.fixture.Pbx.Execute("calls"), output => output.Contains(text));
-        }
-
-        private static void Eventually(Func<string> read, Func<string, bool> done)
-        {
-            Stopwatch watch = Stopwatch.StartNew();
-            string output = read();
-            while (!done(output) && watch.ElapsedMilliseconds < 5000)
-            {
-                Thread.Sleep(50);
-                output = read();
-            }
-            Assert.True(done(output), output);
         }
     }
 }

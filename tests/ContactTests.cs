@@ -49,7 +49,7 @@ namespace Lorvolin.CA.OutlookIntegration2007.Tests
             this.fixture.Run("contact \"Follow Me\" 0355550002");
             Assert.Contains("NAME 0355550002 Follow Me", this.Query("0355550002"));
             Assert.DoesNotContain("NAME 81355550001 Follow Me", this.Query("81355550001"));
-            this.fixture.Run("delete " + this.ItemNumber("Follow Me"));
+            this.fixture.Run("delete " + this.fixture.ItemNumber("Follow Me"));
             Assert.DoesNotContain("NAME 0355550002 Follow Me", this.Query("0355550002"));
         }
 
@@ -57,7 +57,7 @@ namespace Lorvolin.CA.OutlookIntegration2007.Tests
         public void ContactWindowMenuListsItsNumbersAndAddressesAndCallsOrMailsTheChosenOne()
         {
             this.fixture.Run("contact \"Menu Person\" 0322220001 menu.person@example.com");
-            this.fixture.Run("open " + this.ItemNumber("Menu Person"));
+            this.fixture.Run("open " + this.fixture.ItemNumber("Menu Person"));
             string menu = this.fixture.Run("menu Contact");
             Assert.Contains("0322220001 label=\"0322220001\"", menu);
             Assert.Contains("menu.person@example.com label=\"menu.person@example.com\"", menu);
@@ -66,7 +66,7 @@ namespace Lorvolin.CA.OutlookIntegration2007.Tests
             Assert.Contains("inspector new mail \"\" | to: menu.person@example.com | 0 attachments (active)", this.fixture.Run("windows"));
             this.fixture.Run("close");
             this.fixture.Run("close");
-            this.fixture.Run("delete " + this.ItemNumber("Menu Person"));
+            this.fixture.Run("delete " + this.fixture.ItemNumber("Menu Person"));
         }
 
         [Fact]
@@ -79,7 +79,7 @@ namespace Lorvolin.CA.OutlookIntegration2007.Tests
             Assert.Equal("0333339999 label=\"0333339999\"", this.RibbonMenu("Contact voice 2"));
             foreach (string item in new[] { "Caller Person", "Contact voice 1", "Contact voice 2" })
             {
-                this.fixture.Run("delete " + this.ItemNumber(item));
+                this.fixture.Run("delete " + this.fixture.ItemNumber(item));
             }
         }
 
@@ -90,7 +90,7 @@ namespace Lorvolin.CA.OutlookIntegration2007.Tests
             this.fixture.Run("contact \"Known Member\" 0344440002 known.member@example.com");
             this.fixture.Run("distlist \"Contact Team\" \"Known Member\" outsider@example.com");
             this.fixture.Run("mail \"Known Sender <known.sender@example.com>\" \"Contact hello\" to=\"Contact Team\" cc=stranger@example.com");
-            this.fixture.Run("select " + this.ItemNumber("Contact hello"));
+            this.fixture.Run("select " + this.fixture.ItemNumber("Contact hello"));
             this.fixture.Run("click CA_exp_Contact");
             string[] expected =
             {
@@ -105,7 +105,7 @@ namespace Lorvolin.CA.OutlookIntegration2007.Tests
             this.AssertCalled(() => this.fixture.Run("choose 0344440001"), "0344440001");
             foreach (string item in new[] { "Known Sender", "Known Member", "Contact Team", "Contact hello" })
             {
-                this.fixture.Run("delete " + this.ItemNumber(item));
+                this.fixture.Run("delete " + this.fixture.ItemNumber(item));
             }
         }
 
@@ -120,7 +120,7 @@ namespace Lorvolin.CA.OutlookIntegration2007.Tests
         /// <summary>Opens the mail, reads its Contact menu and closes the mail again.</summary>
         private string RibbonMenu(string subject)
         {
-            this.fixture.Run("open " + this.ItemNumber(subject));
+            this.fixture.Run("open " + this.fixture.ItemNumber(subject));
             string menu = this.fixture.Run("menu Contact");
             this.fixture.Run("close");
             return menu;
@@ -129,54 +129,17 @@ namespace Lorvolin.CA.OutlookIntegration2007.Tests
         /// <summary>The server asks the add-in for the number's contact name; returns every answer logged.</summary>
         private string Query(string number)
         {
-            return this.ServerLog(() => this.fixture.Pbx.Execute("query " + number), "NAME " + number);
+            return this.fixture.ServerLog(() => this.fixture.Pbx.Execute("query " + number), "NAME " + number);
         }
 
         /// <summary>The user chooses a number: the server receives the call, which is then hung up.</summary>
         private void AssertCalled(Action choose, string number)
         {
-            this.ServerLog(choose, "<- 201 MAKECALL " + number);
+            this.fixture.ServerLog(choose, "<- 201 MAKECALL " + number);
             foreach (Match call in Regex.Matches(this.fixture.Pbx.Execute("calls"), "(?m)^(\\d+) 201 "))
             {
                 this.fixture.Pbx.Execute("hangup " + call.Groups[1].Value);
             }
-        }
-
-        /// <summary>Runs the action and returns what the server logs until the awaited text and a little after.</summary>
-        private string ServerLog(Action action, string awaited)
-        {
-            TextWriter before = this.fixture.Pbx.Log;
-            StringWriter text = new StringWriter();
-            TextWriter log = TextWriter.Synchronized(text);
-            Func<string> read = () =>
-            {
-                lock (log)
-                {
-                    return text.ToString();
-                }
-            };
-            this.fixture.Pbx.Log = log;
-            try
-            {
-                action();
-                Stopwatch watch = Stopwatch.StartNew();
-                while (!read().Contains(awaited) && watch.ElapsedMilliseconds < 5000)
-                {
-                    Thread.Sleep(50);
-                }
-                Thread.Sleep(200);
-                Assert.Contains(awaited, read());
-                return read();
-            }
-            finally
-            {
-                this.fixture.Pbx.Log = before;
-            }
-        }
-
-        private string ItemNumber(string text)
-        {
-            return this.fixture.Run("items").Split('\n').First(line => line.Contains(text)).Split(' ')[0];
         }
     }
 }

@@ -1,6 +1,3 @@
-using System.Diagnostics;
-using System.IO;
-using System.Threading;
 using Xunit;
 
 namespace Lorvolin.CA.OutlookIntegration2007.Tests
@@ -20,24 +17,17 @@ namespace Lorvolin.CA.OutlookIntegration2007.Tests
         [Fact]
         public void WrongPasswordLeavesTheCallFeaturesDisabledAndTheRightOneEnablesThem()
         {
-            StringWriter text = new StringWriter();
-            TextWriter log = TextWriter.Synchronized(text);
-            TextWriter before = this.fixture.Pbx.Log;
-            this.fixture.Pbx.Log = log;
             try
             {
-                this.fixture.WriteSettings("wrong");
-                this.fixture.Restart();
-                Stopwatch watch = Stopwatch.StartNew();
-                while (!this.Logged(log, text, "LOGIN NG wrong password") && watch.ElapsedMilliseconds < 5000)
+                this.fixture.ServerLog(() =>
                 {
-                    Thread.Sleep(50);
-                }
+                    this.fixture.WriteSettings("wrong");
+                    this.fixture.Restart();
+                }, "LOGIN NG wrong password");
                 Assert.Contains(CallHistory + "false", this.fixture.Run("toolbar"));
             }
             finally
             {
-                this.fixture.Pbx.Log = before;
                 this.fixture.WriteSettings("pw201");
                 this.fixture.Restart();
             }
@@ -60,14 +50,6 @@ namespace Lorvolin.CA.OutlookIntegration2007.Tests
                 this.fixture.Restart();
             }
             this.fixture.WaitFor("toolbar", CallHistory + "true");
-        }
-
-        private bool Logged(TextWriter log, StringWriter text, string line)
-        {
-            lock (log)
-            {
-                return text.ToString().Contains(line);
-            }
         }
     }
 }

@@ -26,7 +26,7 @@ namespace Lorvolin.CA.OutlookIntegration2007.Tests
         public void DialedNumberIsCalledAndStaysOnTopOfTheListAfterRestart()
         {
             this.fixture.Run("type CA_exp_CallComboBox 5550100");
-            this.WaitForCalls("201 OutgoingRinging 5550100");
+            this.fixture.WaitForCalls("201 OutgoingRinging 5550100");
             this.fixture.WaitFor("toolbar", "list=\"5550100");
             this.HangUp();
 
@@ -44,7 +44,7 @@ namespace Lorvolin.CA.OutlookIntegration2007.Tests
             {
                 this.fixture.Run("type CA_exp_CallComboBox \"   \"");
                 this.fixture.Run("type CA_exp_CallComboBox " + new string('7', 40));
-                this.WaitForCalls("201 OutgoingRinging " + new string('7', 32) + Environment.NewLine);
+                this.fixture.WaitForCalls("201 OutgoingRinging " + new string('7', 32) + Environment.NewLine);
             }
             finally
             {
@@ -59,9 +59,9 @@ namespace Lorvolin.CA.OutlookIntegration2007.Tests
         public void AnswerAnswersTheRingingCallAndHangUpEndsIt()
         {
             this.fixture.Pbx.Execute("ring 5550101 201");
-            this.WaitForCalls("201 IncomingRinging 5550101");
+            this.fixture.WaitForCalls("201 IncomingRinging 5550101");
             this.fixture.Run("click CA_exp_Answer");
-            this.WaitForCalls("201 Talking 5550101");
+            this.fixture.WaitForCalls("201 Talking 5550101");
             this.HangUp();
             this.CloseWindows();
         }
@@ -70,7 +70,7 @@ namespace Lorvolin.CA.OutlookIntegration2007.Tests
         public void CallHistoryOpensTheWindowListingTheCalls()
         {
             this.fixture.Run("type CA_exp_CallComboBox 5550105");
-            this.WaitForCalls("201 OutgoingRinging 5550105");
+            this.fixture.WaitForCalls("201 OutgoingRinging 5550105");
             this.HangUp();
             this.fixture.Run("click CA_exp_CallHistory");
             Assert.Matches("form \"Call History\"(.|\n)*row: .*5550105", this.fixture.Run("forms"));
@@ -82,13 +82,13 @@ namespace Lorvolin.CA.OutlookIntegration2007.Tests
         public void ParkPickUpParksTheTalkingCallAndPicksItUpAgain()
         {
             this.fixture.Pbx.Execute("ring 5550102 201");
-            this.WaitForCalls("201 IncomingRinging 5550102");
+            this.fixture.WaitForCalls("201 IncomingRinging 5550102");
             this.fixture.Run("click CA_exp_Answer");
-            this.WaitForCalls("201 Talking 5550102");
+            this.fixture.WaitForCalls("201 Talking 5550102");
             this.fixture.Run("click CA_exp_ParkRetrieve");
-            this.WaitForCalls("parked: 5550102");
+            this.fixture.WaitForCalls("parked: 5550102");
             this.fixture.Run("click CA_exp_ParkRetrieve");
-            this.WaitForCalls("201 Talking 5550102");
+            this.fixture.WaitForCalls("201 Talking 5550102");
             this.HangUp();
             this.CloseWindows();
         }
@@ -125,7 +125,7 @@ namespace Lorvolin.CA.OutlookIntegration2007.Tests
             Assert.False(this.ContactButtonEnabled(null));
             foreach (string item in new[] { "Toolbar voice message", "Toolbar hello", "5550104" })
             {
-                this.fixture.Run("delete " + this.ItemNumber(item));
+                this.fixture.Run("delete " + this.fixture.ItemNumber(item));
             }
         }
 
@@ -179,23 +179,8 @@ namespace Lorvolin.CA.OutlookIntegration2007.Tests
 
         private bool ContactButtonEnabled(string itemText)
         {
-            this.fixture.Run(itemText == null ? "select" : "select " + this.ItemNumber(itemText));
+            this.fixture.Run(itemText == null ? "select" : "select " + this.fixture.ItemNumber(itemText));
             return this.fixture.Run("toolbar").Contains("CA_exp_Contact caption=\"Contact\" visible=true enabled=true");
-        }
-
-        private string ItemNumber(string itemText)
-        {
-            return this.fixture.Run("items").Split('\n').First(line => line.Contains(itemText)).Split(' ')[0];
-        }
-
-        private void WaitForCalls(string text)
-        {
-            Stopwatch watch = Stopwatch.StartNew();
-            while (!this.fixture.Pbx.Execute("calls").Contains(text) && watch.ElapsedMilliseconds < 5000)
-            {
-                Thread.Sleep(50);
-            }
-            Assert.Contains(text, this.fixture.Pbx.Execute("calls"));
         }
 
         private void CloseWindows()
