@@ -8,9 +8,8 @@ using Xunit;
 namespace Lorvolin.CA.OutlookIntegration2007.Tests
 {
     /// <summary>
-    /// The Unified Messaging group in read windows of mails from the voicemail system. On this machine the
-    /// system has no program for .wav/.tif files or web addresses, so opening them fails; a saved file made
-    /// executable (and a console address naming such a file) starts, which makes the success path observable.
+    /// The Unified Messaging group in read windows of mails from the voicemail system. Files and addresses are
+    /// opened through xdg-open; the tests put their own xdg-open first on PATH, which records its argument.
     /// </summary>
     [Collection("AddIn")]
     public sealed class UnifiedMessagingTests : IDisposable
@@ -18,11 +17,26 @@ namespace Lorvolin.CA.OutlookIntegration2007.Tests
         private const string Voicemail = "\"Voicemail <vm@pbx.local>\"";
         private readonly AddInFixture fixture;
         private readonly string folder = Path.Combine(Path.GetTempPath(), "um-" + Guid.NewGuid().ToString("N"));
+        private readonly string path = Environment.GetEnvironmentVariable("PATH");
 
         public UnifiedMessagingTests(AddInFixture fixture)
         {
             this.fixture = fixture;
-            Directory.CreateDirectory(this.folder);
+            string programs = Path.Combine(this.folder, "bin");
+            Directory.CreateDirectory(programs);
+            string xdgOpen = Path.Combine(programs, "xdg-open");
+            File.WriteAllText(xdgOpen, "#!/bin/sh\nprintf '%s' \"$1\" > \"" + this.Record + "\"\n");
+            using (Process chmod = Process.Start(new ProcessStartInfo("chmod", "+x \"" + xdgOpen + "\"") { UseShellExecute = false }))
+            {
+                chmod.WaitForExit();
+            }
+            Environment.SetEnvironmentVariable("PATH", programs + ":" + this.path);
+        }
+
+        /// <summary>Where the tests' xdg-open writes its argument.</summary>
+        private string Record
+        {
+            get { return Path.Combine(this.folder, "opened"); }
         }
 
         [Fact]
@@ -38,15 +52,14 @@ namespace Lorvolin.CA.OutlookIntegration2007.Tests
         {
             string ribbon = this.Open(Voicemail, "X-Mailer=NS1000", "f1.tif");
             AssertShown(ribbon, "ViewFax", "Settings");
-            string marker = this.MakeRunnable("f1.tif");
-            Assert.Equal("pressed ViewFax", this.fixture.Run("press ViewFax"));
-            Assert.Equal(Saved("f1.tif"), WaitForFile(marker));
+            Assert.Equal(Saved("f1.tif"), this.Opened("press ViewFax"));
         }
 
         [Fact]
         public void FailedFaxViewShowsTheMessage()
         {
             this.Open(Voicemail, "X-Mailer=NS1000", "f2.tiff");
+            Environment.SetEnvironmentVariable("PATH", this.folder);
             this.AssertErrorBox("press ViewFax", "The fax could not be opened.");
         }
 
@@ -56,7 +69,7 @@ namespace Lorvolin.CA.OutlookIntegration2007.Tests
             string ribbon = this.Open(Voicemail, "X-Mailer=NS1000", "v1.wav");
             AssertShown(ribbon, "PlayBackWithPhoneWithoutMenu", "PlayBackWithPCWithoutMenu", "Settings");
             Assert.Contains("201 plays voice message v1.wav", this.PlayOnPhone("press PlayBackWithPhoneWithoutMenu"));
-            this.AssertErrorBox("press PlayBackWithPCWithoutMenu", "The voice message could not be played.");
+            Assert.Equal(Saved("v1.wav"), this.Opened("press PlayBackWithPCWithoutMenu"));
         }
 
         [Fact]
@@ -64,9 +77,6 @@ namespace Lorvolin.CA.OutlookIntegration2007.Tests
         {
             string ribbon = this.Open(Voicemail, "X-Mailer=NS1000", "f3.tif", "v3.wav");
             AssertShown(ribbon, "ViewFax", "PlayBackWithPhoneWithoutMenu", "PlayBackWithPCWithoutMenu", "Settings");
-            string marker = this.MakeRunnable("v3.wav");
-            this.fixture.Run("press PlayBackWithPCWithoutMenu");
-            Assert.Equal(Saved("v3.wav"), WaitForFile(marker));
         }
 
         [Fact]
@@ -77,9 +87,7 @@ namespace Lorvolin.CA.OutlookIntegration2007.Tests
             Assert.Equal("first.wav label=\"first\"" + Environment.NewLine + "second.wav label=\"second\"", this.fixture.Run("menu PlayBackWithPhoneWithMenu"));
             Assert.Contains("label=\"second\"", this.fixture.Run("menu PlayBackWithPCWithMenu"));
             Assert.Contains("201 plays voice message second.wav", this.PlayOnPhone("pick PlayBackWithPhoneWithMenu second"));
-            string marker = this.MakeRunnable("second.wav");
-            this.fixture.Run("pick PlayBackWithPCWithMenu second");
-            Assert.Equal(Saved("second.wav"), WaitForFile(marker));
+            Assert.Equal(Saved("second.wav"), this.Opened("pick PlayBackWithPCWithMenu second"));
         }
 
         [Fact]
@@ -92,16 +100,13 @@ namespace Lorvolin.CA.OutlookIntegration2007.Tests
         [Fact]
         public void SettingsOpensTheWebMaintenanceConsole()
         {
-            string console = Path.Combine(this.folder, "webmc");
-            string marker = WriteScript(console);
             string settings = File.ReadAllText(this.fixture.SettingsFile);
-            File.WriteAllText(this.fixture.SettingsFile, settings.Replace("</Settings>", "<WebMCUrl>" + console + "</WebMCUrl></Settings>"));
+            File.WriteAllText(this.fixture.SettingsFile, settings.Replace("</Settings>", "<WebMCUrl>http://127.0.0.1/mc</WebMCUrl></Settings>"));
             try
             {
                 this.fixture.Restart();
                 this.Open(Voicemail, "X-Mailer=NS1000", "f5.tif");
-                Assert.Equal("pressed Settings", this.fixture.Run("press Settings"));
-                Assert.Equal(console, WaitForFile(marker));
+                Assert.Equal("http://127.0.0.1/mc", this.Opened("press Settings"));
             }
             finally
             {
@@ -135,6 +140,7 @@ namespace Lorvolin.CA.OutlookIntegration2007.Tests
         public void Dispose()
         {
             this.CloseAll();
+            Environment.SetEnvironmentVariable("PATH", this.path);
             foreach (string file in Directory.GetFiles(this.folder))
             {
                 File.Delete(Saved(Path.GetFileName(file)));
@@ -158,33 +164,6 @@ namespace Lorvolin.CA.OutlookIntegration2007.Tests
             }
         }
 
-        /// <summary>Writes an executable script that records its own path; returns the record's path.</summary>
-        private static string WriteScript(string path)
-        {
-            string marker = path + ".ran";
-            File.WriteAllText(path, "#!/bin/sh\necho \"$0\" > \"" + marker + "\"\n");
-            Chmod(path);
-            return marker;
-        }
-
-        private static void Chmod(string path)
-        {
-            using (Process chmod = Process.Start(new ProcessStartInfo("chmod", "+x \"" + path + "\"") { UseShellExecute = false }))
-            {
-                chmod.WaitForExit();
-            }
-        }
-
-        private static string WaitForFile(string path)
-        {
-            for (int i = 0; i < 100 && !File.Exists(path); i++)
-            {
-                Thread.Sleep(50);
-            }
-            Thread.Sleep(100);
-            return File.ReadAllText(path).Trim();
-        }
-
         /// <summary>Receives a mail with attachments (the file names among the fields) and opens it; returns its ribbon.</summary>
         private string Open(string from, params string[] fields)
         {
@@ -198,7 +177,7 @@ namespace Lorvolin.CA.OutlookIntegration2007.Tests
                 else
                 {
                     string source = Path.Combine(this.folder, field);
-                    WriteScript(source);
+                    File.WriteAllText(source, field);
                     command += " \"attach=" + source + "\"";
                 }
             }
@@ -208,12 +187,17 @@ namespace Lorvolin.CA.OutlookIntegration2007.Tests
             return this.fixture.Run("ribbon");
         }
 
-        /// <summary>Makes the saved copy of an attachment executable; returns where it records that it ran.</summary>
-        private string MakeRunnable(string name)
+        /// <summary>Runs the command; returns what it handed to xdg-open.</summary>
+        private string Opened(string command)
         {
-            Assert.True(File.Exists(Saved(name)), Saved(name));
-            Chmod(Saved(name));
-            return Path.Combine(this.folder, name) + ".ran";
+            File.Delete(this.Record);
+            Assert.NotEqual("(a dialog waits: see forms)", this.fixture.Run(command));
+            for (int i = 0; i < 100 && !File.Exists(this.Record); i++)
+            {
+                Thread.Sleep(50);
+            }
+            Thread.Sleep(100);
+            return File.ReadAllText(this.Record);
         }
 
         private void AssertErrorBox(string command, string message)

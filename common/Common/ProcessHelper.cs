@@ -41,7 +41,7 @@ namespace Lorvolin.CA.OutlookIntegrationCommon.Common
         }
 
         /// <summary>
-        /// Shell-executes the file or address.
+        /// Shell-executes the file or address; on Unix, hands it to xdg-open.
         /// </summary>
         private static bool Start(string target)
         {
@@ -51,6 +51,11 @@ namespace Lorvolin.CA.OutlookIntegrationCommon.Common
             {
                 ProcessStartInfo startInfo = new ProcessStartInfo(target);
                 startInfo.UseShellExecute = true;
+                if (Environment.OSVersion.Platform == PlatformID.Unix)
+                {
+                    startInfo = new ProcessStartInfo("xdg-open", "\"" + target + "\"");
+                    startInfo.UseShellExecute = false;
+                }
                 using (Process.Start(startInfo))
                 {
                 }
