@@ -192,12 +192,7 @@ namespace Lorvolin.CA.OutlookIntegration2007.Tests
         {
             File.Delete(this.Record);
             Assert.NotEqual("(a dialog waits: see forms)", this.fixture.Run(command));
-            for (int i = 0; i < 100 && !File.Exists(this.Record); i++)
-            {
-                Thread.Sleep(50);
-            }
-            Thread.Sleep(100);
-            return File.ReadAllText(this.Record);
+            return this.fixture.Eventually(() => File.Exists(this.Record) ? File.ReadAllText(this.Record) : "", opened => opened.Length > 0);
         }
 
         private void AssertErrorBox(string command, string message)
