@@ -102,6 +102,24 @@ namespace Lorvolin.CA.OutlookIntegration2007.Tests
         }
 
         [Fact]
+        public void TransferNumberStaysFiveSecondsInTheWindowItWasMadeIn()
+        {
+            this.AnswerNewCall("04661012");
+            this.fixture.Run("combo TransferCallComboBox 202");
+            Thread.Sleep(2000);
+            this.AnswerNewCall("04661013");
+            this.fixture.Run("combo TransferCallComboBox 203");
+            Stopwatch watch = Stopwatch.StartNew();
+            while (this.fixture.Run("ribbon").Contains("text=\"203\"") && watch.ElapsedMilliseconds < 8000)
+            {
+                Thread.Sleep(50);
+            }
+            Assert.InRange(watch.ElapsedMilliseconds, 4000, 8000);
+            this.fixture.Run("close");
+            this.fixture.Run("close");
+        }
+
+        [Fact]
         public void RedirectAsksForTheNumberAndTheRingingContactCloses()
         {
             this.Ring("04661005");

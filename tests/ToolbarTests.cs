@@ -35,6 +35,26 @@ namespace Lorvolin.CA.OutlookIntegration2007.Tests
         }
 
         [Fact]
+        public void LoggingOutEmptiesTheDialHistoryShown()
+        {
+            this.fixture.Run("type CA_exp_CallComboBox 5550106");
+            this.fixture.WaitFor("toolbar", "list=\"5550106");
+            this.HangUp();
+            Thread.Sleep(5000);
+            this.fixture.Pbx.Stop();
+            try
+            {
+                this.fixture.Eventually(() => this.fixture.Run("toolbar"), text => Regex.IsMatch(text, "CA_exp_CallComboBox .*enabled=false .*list=\"\""));
+            }
+            finally
+            {
+                this.fixture.Pbx.Start();
+                this.fixture.WriteSettings("pw201");
+                this.Restart();
+            }
+        }
+
+        [Fact]
         public void DialBoxCallsNothingForBlankTextAndCutsLongNumbersTo32()
         {
             TextWriter before = this.fixture.Pbx.Log;

@@ -191,7 +191,7 @@ namespace Lorvolin.CA.OutlookIntegration2007.CallControlRibbonItems
 		/// <summary>
 		/// <para>転送ComboBoxの入力クリア用のタイマー</para>
 		/// </summary>
-		private static Timer timerTransferClear = new Timer(5000);
+		private Timer timerTransferClear = new Timer(5000);
 
         private List<string> transferNumberList;
 

@@ -93,6 +93,10 @@ namespace Lorvolin.CA.OutlookIntegration2007.ExplorerCommandBarItem
                     this.Width = 143;
                     this.DropDownWidth = 330;
 
+                    // Deinitialize drops the timers, so a later Initialize makes them again.
+                    this.timerDialClear = this.timerDialClear ?? new System.Timers.Timer(5000);
+                    this.timerFindControls = this.timerFindControls ?? new System.Timers.Timer(1000);
+
                     // call base
                     base.Initialize();
 
@@ -134,7 +138,8 @@ namespace Lorvolin.CA.OutlookIntegration2007.ExplorerCommandBarItem
                 // clear timer
                 this.timerDialClear = null;
                 // The timers are set to null after being stopped. StartStopFindControlsTimer
-                // checks for null, so UI updates after this point do nothing to them.
+                // checks for null, so UI updates after this point do nothing to them; Initialize
+                // makes new ones.
                 this.timerFindControls = null;
 
                 // clear dic
@@ -274,7 +279,7 @@ namespace Lorvolin.CA.OutlookIntegration2007.ExplorerCommandBarItem
             DebugLog.Instance.Enter(MethodBase.GetCurrentMethod());
 
             // This is an exact, case-sensitive match. Any other status, including null, empties
-            // the cached history.
+            // the cached history and the list shown.
             if (loginStatus == "Log In")
             {
                 this.dialHistoryList = this.CommandBar.WrappedExplorer.Manager.ThisAddIn.Controller.SettingsManager.GetDialedNumbers();
@@ -283,6 +288,7 @@ namespace Lorvolin.CA.OutlookIntegration2007.ExplorerCommandBarItem
             else
             {
                 this.dialHistoryList.Clear();
+                this.UpdateDialedHistory();
             }
 
             DebugLog.Instance.Exit(MethodBase.GetCurrentMethod());

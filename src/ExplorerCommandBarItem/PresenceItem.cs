@@ -113,6 +113,7 @@ namespace Lorvolin.CA.OutlookIntegration2007.ExplorerCommandBarItem
                     this.panelManager.Deinitialize();
                     this.panelManager = null;
                     this.button = null;
+                    this.isAlreadyDisplayed = false;
                 }
             }
             catch (System.Exception exception)

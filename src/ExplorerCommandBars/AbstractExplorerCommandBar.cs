@@ -126,6 +126,8 @@ namespace Lorvolin.CA.OutlookIntegration2007.ExplorerCommandBars
         {
             DebugLog.Instance.Enter( MethodBase.GetCurrentMethod() );
 
+            // A repeated Initialize reuses the bar, so an earlier subscription is dropped first.
+            OILanguageManager.LanguageChanged -= new OILanguageManager.LanguageChangeEventHandler( UpdateLanguage );
             OILanguageManager.LanguageChanged += new OILanguageManager.LanguageChangeEventHandler( UpdateLanguage );
 
             DebugLog.Instance.Exit( MethodBase.GetCurrentMethod() );

@@ -146,11 +146,11 @@ namespace Lorvolin.CA.OutlookIntegration2007.Inspector
 				if ( inspectorContactItem != null )
 				{
 					// Two contacts match when both EntryIDs are non-empty and equal ignoring case,
-					// or when their CreationTime values are equal. The time check alone is enough,
-					// so a new unsaved contact with an empty EntryID can still be found.
+					// or when they are the same item. The second check finds a new unsaved contact
+					// with an empty EntryID; unsaved items all share one placeholder CreationTime.
 					if ( ( ( !string.IsNullOrEmpty( inspectorContactItem.EntryID ) && !string.IsNullOrEmpty( contactItem.EntryID ) ) &&
 					       string.Compare( inspectorContactItem.EntryID, contactItem.EntryID, StringComparison.OrdinalIgnoreCase ) == 0 ) ||
-					     DateTime.Compare( inspectorContactItem.CreationTime, contactItem.CreationTime ) == 0 )
+					     object.Equals( inspectorContactItem, contactItem ) )
 					{
 						plog::DebugLog.Instance.Exit( MethodInfo.GetCurrentMethod() );
 						return kv.Value;

@@ -165,8 +165,6 @@ namespace Lorvolin.CA.OutlookIntegration2007.InspectorRibbonItems
             // once the call ends.
             if ((this.currentCallControlInfo != null) && (currentCallControlInfo.CallStatus == "Idle"))
             {
-                // Deactivate adds the Activate handler again even if it is already attached. After
-                // several idle or logout cycles, one request can call Activate several times.
                 Deactivate();
             }
 
@@ -197,6 +195,8 @@ namespace Lorvolin.CA.OutlookIntegration2007.InspectorRibbonItems
 
             if (WrappedInspector != null)
             {
+                // The earlier subscription is dropped first, so one request calls Activate once.
+                WrappedInspector.ActivateCallControlRequest -= new CallControlDelegateEventHandler(Activate);
                 WrappedInspector.ActivateCallControlRequest += new CallControlDelegateEventHandler(Activate);
             }
             DebugLog.Instance.Exit(System.Reflection.MethodBase.GetCurrentMethod());

@@ -31,8 +31,8 @@ namespace Lorvolin.CA.OutlookIntegration2007.InspectorRibbonItems {
 
         #region Overwrite
         /// <summary>
-        /// Only DisabledVisible makes this return true; Enabled, any other result and any exception
-        /// all return false.
+        /// Enabled and DisabledVisible make this return true; any other result and any exception
+        /// return false.
         /// </summary>
         protected override bool CheckSupported() {
             DebugLog.Instance.Enter(System.Reflection.MethodBase.GetCurrentMethod());
@@ -43,7 +43,7 @@ namespace Lorvolin.CA.OutlookIntegration2007.InspectorRibbonItems {
                 DisplayType result = OutlookWindowManager.Instance.CheckDisplay(WindowType.Inspector.ToString(), FeatureName, MessageType.ToString());
                 switch (result) {
                     case DisplayType.Enabled:
-                        isVisible = false;
+                        isVisible = true;
                         break;
                     case DisplayType.DisabledVisible:
                         isVisible = true;

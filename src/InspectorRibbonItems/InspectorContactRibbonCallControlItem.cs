@@ -165,8 +165,9 @@ namespace Lorvolin.CA.OutlookIntegration2007.InspectorRibbonItems
 
             if (WrappedInspector != null)
             {
-                // Subscribes to ActivateCallControlRequest again on every call. Nothing
-                // unsubscribes first, and DisconnectEvents removes one subscription per call.
+                // Subscribes to ActivateCallControlRequest again, dropping the earlier
+                // subscription first so that DisconnectEvents removes the only one.
+                WrappedInspector.ActivateCallControlRequest -= Activate;
                 WrappedInspector.ActivateCallControlRequest += Activate;
             }
 

@@ -43,7 +43,7 @@ namespace Lorvolin.CA.OutlookIntegration2007.InspectorRibbonItems
         {
             DebugLog.Instance.Enter(MethodBase.GetCurrentMethod());
             // The menu is rebuilt on every call so that it reflects the item currently open in the
-            // inspector. If WrappedInspector is null, the lines below still dereference it.
+            // inspector. Without a WrappedInspector the empty contact menu is given.
             if (WrappedInspector != null)
             {
                 ribbonContactMenu = WrappedInspector.Manager.ThisAddIn.RibbonContactMenuManager.PopulateContactMenu(WrappedInspector.Inspector.CurrentItem) as RibbonContactMenu;
@@ -51,7 +51,7 @@ namespace Lorvolin.CA.OutlookIntegration2007.InspectorRibbonItems
 
             // Mail items get the e-mail context menu. Every other item type gets the contact menu
             // with its flag set to false.
-            if (WrappedInspector.Inspector.CurrentItem is MailItem)
+            if (WrappedInspector != null && WrappedInspector.Inspector.CurrentItem is MailItem)
             {
                 DebugLog.Instance.Exit(MethodBase.GetCurrentMethod());
                 // The coordinates are zero because the result is used as XML menu content for the
