@@ -91,6 +91,43 @@ namespace Lorvolin.CA.OutlookIntegration2007.Tests
         }
 
         [Fact]
+        public void TwoVoiceFilesOfOneNameAreSavedApart()
+        {
+            string other = Path.Combine(this.folder, "other");
+            Directory.CreateDirectory(other);
+            File.WriteAllText(Path.Combine(other, "twin.wav"), "other twin");
+            this.Open(Voicemail, "X-Mailer=NS1000", "twin.wav", "attach=" + Path.Combine(other, "twin.wav"));
+            string[] saved = this.fixture.Run("menu PlayBackWithPCWithMenu").Split('\n').Select(line => line.Substring(0, line.IndexOf(" label="))).ToArray();
+            try
+            {
+                Assert.Equal(new[] { "twin.wav", "other twin" }, saved.Select(File.ReadAllText));
+            }
+            finally
+            {
+                File.Delete(saved[1]);
+                if (Path.GetDirectoryName(saved[1]) != Path.GetDirectoryName(saved[0]))
+                {
+                    Directory.Delete(Path.GetDirectoryName(saved[1]));
+                }
+            }
+        }
+
+        [Fact]
+        public void VoiceFileThatCouldNotBeSavedIsNotOffered()
+        {
+            Directory.CreateDirectory(Saved("unsaved.wav"));
+            try
+            {
+                this.Open(Voicemail, "X-Mailer=NS1000", "unsaved.wav", "saved.wav");
+                Assert.Equal(Saved("saved.wav") + " label=\"saved\"", this.fixture.Run("menu PlayBackWithPCWithMenu"));
+            }
+            finally
+            {
+                Directory.Delete(Saved("unsaved.wav"));
+            }
+        }
+
+        [Fact]
         public void SettingsWithoutUrlShowsTheMessage()
         {
             this.Open(Voicemail, "X-Mailer=NS1000", "f4.tif");

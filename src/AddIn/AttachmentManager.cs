@@ -156,10 +156,17 @@ namespace Lorvolin.CA.OutlookIntegration2007.AddIn
                         try
                         {
                             // GetFileName drops any directory part of the attachment name, so the
-                            // file is written directly into the internet cache folder. Two
-                            // attachments with the same name share one path.
-                            path = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.InternetCache), Path.GetFileName(attachment.FileName));
-                            attachment.SaveAsFile(path);
+                            // file is written directly into the internet cache folder. A later
+                            // attachment with the name of one already saved goes into a subfolder
+                            // named by its place in the list, so it keeps its name but not the path.
+                            string folder = Environment.GetFolderPath(Environment.SpecialFolder.InternetCache);
+                            if (fileList.Exists(saved => string.Equals(saved.Name, Path.GetFileName(attachment.FileName), StringComparison.OrdinalIgnoreCase)))
+                            {
+                                folder = Directory.CreateDirectory(Path.Combine(folder, fileList.Count.ToString())).FullName;
+                            }
+                            string savePath = Path.Combine(folder, Path.GetFileName(attachment.FileName));
+                            attachment.SaveAsFile(savePath);
+                            path = savePath;
                         }
                         catch (FileLoadException exception)
                         {
@@ -175,9 +182,9 @@ namespace Lorvolin.CA.OutlookIntegration2007.AddIn
                         // 格納した添付ファイルをFileInfoの形式でリストに格納する
                         try
                         {
-                            // If building the path failed, path is still null, so the FileInfo
-                            // constructor throws. That error is logged and the attachment is left
-                            // out of the list.
+                            // If building the path or saving the file failed, path is still null,
+                            // so the FileInfo constructor throws. That error is logged and the
+                            // attachment is left out of the list.
                             FileInfo file = new FileInfo(path);
                             fileList.Add(file);
                         }
