@@ -142,10 +142,12 @@ namespace Lorvolin.CA.OutlookIntegration2007.AddIn
             {
                 ContactItem contactItem = callUi.ContactItem as ContactItem;
                 // The contact may have been closed or released since the call UI was made, so a
-                // new blank one is created from the saved info.
+                // new blank one is created from the saved info and kept in the call UI.
                 if (contactItem == null)
                 {
                     contactItem = CreateNewContactItem(callUi.ContactInfo);
+                    callUi.ContactItem = contactItem;
+                    SubscribeContactItemEvents(callUi);
                 }
 
                 try
@@ -205,12 +207,14 @@ namespace Lorvolin.CA.OutlookIntegration2007.AddIn
                     {
                         CallControlInfo activeCallControlInfo = null;
 
-                        // A new unsaved contact has no EntryID, so its creation time is the
-                        // fallback key.
+                        // A new unsaved contact has no EntryID, and every unsaved item reports the
+                        // same placeholder creation time, so the call UI holding this very item
+                        // gives the key; the creation time is the fallback for any other item.
                         string callId = GetCallId(contactItem.EntryID);
                         if (String.IsNullOrEmpty(callId))
                         {
-                            callId = GetCallId(contactItem.CreationTime);
+                            CallUi holder = CallUiList.Values.FirstOrDefault(item => object.Equals(item.ContactItem, contactItem));
+                            callId = (holder != null) ? holder.ContactInfo.CustomEntryId : GetCallId(contactItem.CreationTime);
                         }
                         if (!String.IsNullOrEmpty(callId) && this.thisAddIn.Controller.CallManager.CallList.Contains(callId))
                         {
@@ -414,8 +418,8 @@ namespace Lorvolin.CA.OutlookIntegration2007.AddIn
                 {
                     contactItem = this.thisAddIn.Application.CreateItem(OlItemType.olContactItem) as ContactItem;
                     contactItem.BusinessTelephoneNumber = contactInfo.PhoneBusiness;
-                    // The creation time is copied back because unsaved contacts have no EntryID,
-                    // and ActivateCallUi matches them by this time.
+                    // The creation time is copied back because unsaved contacts have no EntryID;
+                    // ActivateCallUi falls back to this time for an item no call UI holds.
                     contactInfo.CreationTime = contactItem.CreationTime;
                 }
             }
