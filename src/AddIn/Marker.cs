@@ -107,6 +107,7 @@ namespace Lorvolin.CA.OutlookIntegration2007.AddIn
             }
             catch (System.Exception ex)
             {
+                ErrorLog.Instance.Error(System.Reflection.MethodBase.GetCurrentMethod(), ex.Message, ex);
                 DebugLog.Instance.Exit(System.Reflection.MethodBase.GetCurrentMethod());
                 return false;
             }
@@ -141,6 +142,7 @@ namespace Lorvolin.CA.OutlookIntegration2007.AddIn
             }
             catch (System.Exception ex)
             {
+                ErrorLog.Instance.Error(System.Reflection.MethodBase.GetCurrentMethod(), ex.Message, ex);
                 DebugLog.Instance.Exit(System.Reflection.MethodBase.GetCurrentMethod());
                 return false;
             }

@@ -44,7 +44,8 @@ namespace Lorvolin.CA.OutlookIntegration2007.AddIn
         /// <summary>
         /// DisconnectEvents runs first so handlers cannot change the in-memory list while it is
         /// cleared. Unloading, which also stops the loader thread, happens before contactItems is
-        /// released because that thread reads it.
+        /// released because that thread reads it. The server's name queries are let go before the
+        /// releases, which throw when loading never got the folder.
         /// </summary>
         public override void Deinitialize()
         {
@@ -55,6 +56,9 @@ namespace Lorvolin.CA.OutlookIntegration2007.AddIn
                 DisconnectEvents();
                 UnloadOutlookContacts();
 
+                DataConnectorManager.Instance.ContactConnector.NotifyGetOutlookContactName -= ContactConnector_NotifyGetOutlookContactName;
+                DataConnectorManager.Instance.ContactConnector.NotifyGetOutlookContactNameList -= ContactConnector_NotifyGetOutlookContactNameList;
+
                 Marshal.ReleaseComObject(contactItems);
                 contactItems = null;
                 Marshal.ReleaseComObject(contactFolder);
@@ -62,9 +66,6 @@ namespace Lorvolin.CA.OutlookIntegration2007.AddIn
                 Marshal.ReleaseComObject(outlookApplication);
                 outlookApplication = null;
                 thisAddIn = null;
-
-                DataConnectorManager.Instance.ContactConnector.NotifyGetOutlookContactName -= ContactConnector_NotifyGetOutlookContactName;
-                DataConnectorManager.Instance.ContactConnector.NotifyGetOutlookContactNameList -= ContactConnector_NotifyGetOutlookContactNameList;
             }
             catch (System.Exception ex)
             {
@@ -230,7 +231,7 @@ namespace Lorvolin.CA.OutlookIntegration2007.AddIn
                 const int capacity = 5000;
                 List<IContactContextMenu> contactInfos = new List<IContactContextMenu>(capacity);
                 // Outlook Items collections are 1-based, so i runs from 1 to Count inclusive.
-                for (int i = 1; contactInfos.Count <= capacity && i <= contactItems.Count; ++i)
+                for (int i = 1; contactInfos.Count < capacity && i <= contactItems.Count; ++i)
                 {
                     ContactItem contactItem = contactItems[i] as ContactItem;
                     // Folder items that are not ContactItem are skipped and do not count toward
@@ -363,22 +364,22 @@ namespace Lorvolin.CA.OutlookIntegration2007.AddIn
         }
 
         /// <summary>
-        /// Clears the in-memory list, then aborts the loader if it is still running and waits for
-        /// it. The loader's finally block still runs on abort and posts the close of the progress
-        /// box.
+        /// Aborts the loader if it is still running and waits for it, then clears the in-memory
+        /// list, so the loader cannot fill it again. The loader's finally block still runs on abort
+        /// and posts the close of the progress box.
         /// </summary>
         private void UnloadOutlookContacts()
         {
             DebugLog.Instance.Enter(MethodBase.GetCurrentMethod());
             try
             {
-                ClearOutlookContactItems();
-
                 if (retrieveContactThread != null && retrieveContactThread.IsAlive)
                 {
                     retrieveContactThread.Abort();
                     retrieveContactThread.Join();
                 }
+
+                ClearOutlookContactItems();
             }
             catch (System.Exception ex)
             {

@@ -51,13 +51,16 @@ namespace Lorvolin.CA.OutlookIntegration2007.Helper
                         GetProperty(PR_TRANSPORT_MESSAGE_HEADERS_A);
 
                     string fullHeader = propValue as string;
-                    if (!String.IsNullOrEmpty(fullHeader) && fullHeader.IndexOf(header, StringComparison.Ordinal) != -1)
+                    // The name must begin a header line and be followed by its colon; header names
+                    // ignore case.
+                    int start = String.IsNullOrEmpty(fullHeader) ? -1 : ("\r\n" + fullHeader).IndexOf("\r\n" + header + ":", StringComparison.OrdinalIgnoreCase);
+                    if (start != -1)
                     {
-                        // Skips the header name and one following character, then keeps text up to
-                        // the first CRLF. For example, "X-Foo" in "X-Foo: bar\r\n..." gives "
-                        // bar", which is trimmed to "bar".
+                        // Skips the header name and its colon, then keeps text up to the first
+                        // CRLF. For example, "X-Foo" in "X-Foo: bar\r\n..." gives " bar", which is
+                        // trimmed to "bar".
                         fullHeader = fullHeader
-                            .Substring(fullHeader.IndexOf(header, StringComparison.Ordinal) + header.Length + 1)
+                            .Substring(start + header.Length + 1)
                             .Split(new string[] { "\r\n" }, StringSplitOptions.None)[0];
 
                         DebugLog.Instance.Exit(MethodBase.GetCurrentMethod());
