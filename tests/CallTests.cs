@@ -62,6 +62,21 @@ namespace Lorvolin.CA.OutlookIntegration2007.Tests
         }
 
         [Fact]
+        public void TwoUnknownCallersAreEachControlledFromTheirOwnNewContact()
+        {
+            this.Ring("04661014");
+            this.WaitForButton("Answer", "Answer", true);
+            this.Ring("04661015");
+            this.fixture.WaitFor("windows", "inspector contact  | 04661015 |  (active)");
+            this.WaitForButton("Answer", "Answer", true);
+            this.fixture.Run("press Answer");
+            this.fixture.WaitForCalls("201 Talking 04661015");
+            this.fixture.Run("close");
+            Assert.Contains("inspector contact  | 04661014 |  (active)", this.fixture.Run("windows"));
+            this.WaitForButton("CallStatus", "Incoming Call", true);
+        }
+
+        [Fact]
         public void RingingCallOpensNoContactWhenTheSettingSaysSo()
         {
             this.fixture.WriteSettings("pw201");
@@ -184,10 +199,12 @@ namespace Lorvolin.CA.OutlookIntegration2007.Tests
         [Fact]
         public void NameQueryOfSeveralNumbersIsAnsweredOncePerNumberAndEmptyWhenUnknown()
         {
+            // An add-in quit earlier in this process must answer no more.
+            this.fixture.Restart();
+            this.fixture.WaitFor("toolbar", "CA_exp_Answer caption=\"Answer\" visible=true enabled=true");
             this.fixture.Run("contact \"Nina Query\" 0466-1010");
-            // Add-ins quit earlier in this process also answer, with empty names: their Deinitialize
-            // stops at Marshal.ReleaseComObject on the stand-in before it unsubscribes.
             string log = this.fixture.ServerLog(() => this.fixture.Pbx.Execute("query 04661010 04669999 04661010"), "<- 201 NAMES 04661010 Nina Query");
+            Assert.Single(Regex.Matches(log, "<- 201 NAMES"));
             Assert.Contains("<- 201 NAMES 04661010 Nina Query 04669999 " + Environment.NewLine, log);
         }
 

@@ -21,7 +21,7 @@ namespace OfficeStandIn
         {
             this.App = application;
             this.EntryID = string.Empty;
-            this.CreationTime = application.Store.NextCreationTime();
+            this.CreationTime = new DateTime(4501, 1, 1);
         }
 
         event Outlook.ItemEvents_10_OpenEventHandler Outlook.ItemEvents_10_Event.Open
@@ -45,8 +45,8 @@ namespace OfficeStandIn
         /// <summary>Entry id; empty until the item is saved.</summary>
         public string EntryID { get; internal set; }
 
-        /// <summary>When the item was created.</summary>
-        public DateTime CreationTime { get; private set; }
+        /// <summary>When the item was saved first; as in Outlook, 4501-01-01 for every unsaved item.</summary>
+        public DateTime CreationTime { get; internal set; }
 
         /// <summary>The folder holding the item; null while unsaved.</summary>
         public StandInFolder Parent { get; internal set; }

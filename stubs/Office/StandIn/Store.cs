@@ -183,12 +183,13 @@ namespace OfficeStandIn
             return true;
         }
 
-        /// <summary>Puts an item into the folder (ItemAdd); an item saved for the first time gets its entry id.</summary>
+        /// <summary>Puts an item into the folder (ItemAdd); an item saved for the first time gets its entry id and creation time.</summary>
         internal void Add(StandInItem item)
         {
             if (string.IsNullOrEmpty(item.EntryID))
             {
                 item.EntryID = item.App.Store.NewEntryId();
+                item.CreationTime = item.App.Store.NextCreationTime();
             }
             item.Parent = this;
             this.items.Add(item);
