@@ -160,11 +160,12 @@ namespace Lorvolin.CA.OutlookIntegration2007.AddIn
                             // attachment with the name of one already saved goes into a subfolder
                             // named by its place in the list, so it keeps its name but not the path.
                             string folder = Environment.GetFolderPath(Environment.SpecialFolder.InternetCache);
-                            if (fileList.Exists(saved => string.Equals(saved.Name, Path.GetFileName(attachment.FileName), StringComparison.OrdinalIgnoreCase)))
+                            string name = Path.GetFileName(attachment.FileName);
+                            if (fileList.Exists(saved => string.Equals(saved.Name, name, StringComparison.OrdinalIgnoreCase)))
                             {
                                 folder = Directory.CreateDirectory(Path.Combine(folder, fileList.Count.ToString())).FullName;
                             }
-                            string savePath = Path.Combine(folder, Path.GetFileName(attachment.FileName));
+                            string savePath = Path.Combine(folder, name);
                             attachment.SaveAsFile(savePath);
                             path = savePath;
                         }

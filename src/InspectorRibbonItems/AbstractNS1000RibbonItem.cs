@@ -43,8 +43,6 @@ namespace Lorvolin.CA.OutlookIntegration2007.InspectorRibbonItems {
                 DisplayType result = OutlookWindowManager.Instance.CheckDisplay(WindowType.Inspector.ToString(), FeatureName, MessageType.ToString());
                 switch (result) {
                     case DisplayType.Enabled:
-                        isVisible = true;
-                        break;
                     case DisplayType.DisabledVisible:
                         isVisible = true;
                         break;
