@@ -49,12 +49,16 @@ namespace Lorvolin.CA.OutlookIntegrationCommon.Common
             bool started = false;
             try
             {
-                ProcessStartInfo startInfo = new ProcessStartInfo(target);
-                startInfo.UseShellExecute = true;
+                ProcessStartInfo startInfo;
                 if (Environment.OSVersion.Platform == PlatformID.Unix)
                 {
                     startInfo = new ProcessStartInfo("xdg-open", "\"" + target + "\"");
                     startInfo.UseShellExecute = false;
+                }
+                else
+                {
+                    startInfo = new ProcessStartInfo(target);
+                    startInfo.UseShellExecute = true;
                 }
                 using (Process.Start(startInfo))
                 {

@@ -63,13 +63,11 @@ namespace Lorvolin.CA.OutlookIntegrationCommon.Contact
                 shownMenu.Items.Add(new ToolStripLabel(GetDisplayName(person)));
                 foreach (string number in numbers)
                 {
-                    string dialed = number;
-                    shownMenu.Items.Add(number, null, (sender, e) => this.Call(dialed));
+                    shownMenu.Items.Add(number, null, (sender, e) => this.Call(number));
                 }
                 foreach (string address in addresses)
                 {
-                    string mailed = address;
-                    shownMenu.Items.Add(address, null, (sender, e) => this.Mail(mailed));
+                    shownMenu.Items.Add(address, null, (sender, e) => this.Mail(address));
                 }
             }
             shownMenu.Show(left, top);
