@@ -37,7 +37,7 @@ namespace Lorvolin.CA.OutlookIntegration2007
         /// </summary>
         protected override Microsoft.Office.Core.IRibbonExtensibility CreateRibbonExtensibilityObject()
         {
-            Logger log = ((Logger)LIF.DebugLog.Instance);
+            Logger log = LIF.DebugLog.Instance;
             log.Enter(MethodBase.GetCurrentMethod());
             if (this.ribbonItemsManager == null && this.IsSupportedVersion())
             {
@@ -90,15 +90,15 @@ namespace Lorvolin.CA.OutlookIntegration2007
 
         #endregion
 
-        #region "Private Methodsies"
+        #region "Private Methods"
 
         private bool IsSupportedVersion()
         {
-            Logger log = ((Logger)LIF.DebugLog.Instance);
+            Logger log = LIF.DebugLog.Instance;
             log.Enter(MethodBase.GetCurrentMethod());
             // Outlook 2007 reports a version beginning with "12."; the ordinal comparison keeps
             // the check independent of culture. A null Application counts as unsupported.
-            if (this.Application == null || (this.Application != null && !((Outlook._Application)(this.Application)).Version.StartsWith("12.", System.StringComparison.Ordinal)))
+            if (this.Application == null || (this.Application != null && !this.Application.Version.StartsWith("12.", System.StringComparison.Ordinal)))
             {
                 log.Exit(MethodBase.GetCurrentMethod());
                 return false;
@@ -109,7 +109,7 @@ namespace Lorvolin.CA.OutlookIntegration2007
 
         private void InitializeRibbonManager()
         {
-            Logger log = ((Logger)LIF.DebugLog.Instance);
+            Logger log = LIF.DebugLog.Instance;
             log.Enter(MethodBase.GetCurrentMethod());
             // Initialize and SetInspectorManager run only if inspectorManager is already set;
             // otherwise the ribbon manager is returned without them and nothing here retries.
@@ -124,7 +124,7 @@ namespace Lorvolin.CA.OutlookIntegration2007
 
         private void ThisAddIn_Startup(object sender, EventArgs e)
         {
-            Logger log = ((Logger)LIF.DebugLog.Instance);
+            Logger log = LIF.DebugLog.Instance;
             log.Enter(MethodBase.GetCurrentMethod());
             // Each step is guarded on its own, so one failing step does not stop the others.
             this.RunStep(() =>
@@ -184,7 +184,7 @@ namespace Lorvolin.CA.OutlookIntegration2007
 
         private void ThisAddIn_Shutdown(object sender, EventArgs e)
         {
-            Logger log = ((Logger)LIF.DebugLog.Instance);
+            Logger log = LIF.DebugLog.Instance;
             log.Enter(MethodBase.GetCurrentMethod());
             this.RunStep(() => ((Outlook.InspectorsEvents_Event)this.inspectors).NewInspector -= this.inspectorManager.OnNewInspector);
             this.RunStep(() => ((Outlook.ExplorersEvents_Event)this.explorers).NewExplorer -= this.explorerManager.OnNewExplorer);

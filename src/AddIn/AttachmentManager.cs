@@ -204,23 +204,23 @@ namespace Lorvolin.CA.OutlookIntegration2007.AddIn
         /// <summary>
         /// <para>拡張子が指定されたファイルタイプと一致するか判定する。</para>
         /// </summary>
-        /// <param name="fileType">判定する対象のファイル</param>
+        /// <param name="fileName">判定する対象のファイル</param>
         /// <param name="fileTypeList">指定されたファイルタイプ</param>
         /// <returns></returns>
-        private static bool IsMatchFileType(string fileType, params string[] fileTypeList)
+        private static bool IsMatchFileType(string fileName, params string[] fileTypeList)
         {
             DebugLog.Instance.Enter(MethodBase.GetCurrentMethod());
 
             bool isMatch = false;
             // An empty name or a null extension list gives false.
-            if (!string.IsNullOrEmpty(fileType) && (fileTypeList != null))
+            if (!string.IsNullOrEmpty(fileName) && (fileTypeList != null))
             {
-                foreach (string typeFile in fileTypeList)
+                foreach (string fileType in fileTypeList)
                 {
                     // This is a case-insensitive suffix test. For example, "MSG.TIFF" matches
                     // ".tiff" but not ".tif", which is why fax lookups pass both extensions.
                     // "x.wav.txt" does not match ".wav".
-                    if (fileType.EndsWith(typeFile, StringComparison.OrdinalIgnoreCase))
+                    if (fileName.EndsWith(fileType, StringComparison.OrdinalIgnoreCase))
                     {
                         isMatch = true;
                         break;

@@ -39,9 +39,9 @@ namespace Lorvolin.CA.OutlookIntegration2007.AddIn
             {
                 // The address is converted to SMTP form so the contact search can match on that
                 // type as well as on the raw address.
-                string senderEmailAddressType = OutlookContactManager.ConvertEmailAddressToSMTPType(mailItem.Application, mailItem.SenderEmailType, mailItem.SenderEmailAddress);
+                string senderSmtpAddress = OutlookContactManager.ConvertEmailAddressToSMTPType(mailItem.Application, mailItem.SenderEmailType, mailItem.SenderEmailAddress);
 
-                List<IContactContextMenu> contactContextMenus = this.SearchContactList(mailItem.SenderName, mailItem.SenderEmailAddress, senderEmailAddressType);
+                List<IContactContextMenu> contactContextMenus = this.SearchContactList(mailItem.SenderName, mailItem.SenderEmailAddress, senderSmtpAddress);
                 this.InsertSenderList(contactContextMenus);
             }
 
@@ -52,7 +52,7 @@ namespace Lorvolin.CA.OutlookIntegration2007.AddIn
         /// This method populates context menu of recepients for an email. 
         /// </summary>
         /// <param name="mailItem">The Outlook.MailItem.</param>
-        private void PopulateEmailContactMenuOfReceipients(MailItem mailItem)
+        private void PopulateEmailContactMenuOfRecipients(MailItem mailItem)
         {
             DebugLog.Instance.Enter(MethodBase.GetCurrentMethod());
             if (mailItem != null)
@@ -64,7 +64,7 @@ namespace Lorvolin.CA.OutlookIntegration2007.AddIn
                         recipient.Type == (int)OlMailRecipientType.olCC ||
                         recipient.Type == (int)OlMailRecipientType.olBCC)
                     {
-                        string recipientEmailAddressType = string.Empty;
+                        string recipientSmtpAddress = string.Empty;
                         List<IContactContextMenu> contactContextMenus = new List<IContactContextMenu>();
 
                         // Convert EX address to SMTP. 
@@ -95,8 +95,8 @@ namespace Lorvolin.CA.OutlookIntegration2007.AddIn
 
                             if (!isDistributionListWithValidMembers)
                             {
-                                recipientEmailAddressType = OutlookContactManager.ConvertEmailAddressToSMTPType(recipient.Application, recipient.AddressEntry.Type, recipient.AddressEntry.Address);
-                                contactContextMenus = this.SearchContactList(recipient.AddressEntry.Name, recipient.AddressEntry.Address, recipientEmailAddressType);
+                                recipientSmtpAddress = OutlookContactManager.ConvertEmailAddressToSMTPType(recipient.Application, recipient.AddressEntry.Type, recipient.AddressEntry.Address);
+                                contactContextMenus = this.SearchContactList(recipient.AddressEntry.Name, recipient.AddressEntry.Address, recipientSmtpAddress);
                                 this.InsertRecipientList(contactContextMenus);
                             }
                             else
@@ -105,16 +105,16 @@ namespace Lorvolin.CA.OutlookIntegration2007.AddIn
                                 // list recipient can add several menu entries.
                                 foreach (AddressEntry addressEntry in addressEntries)
                                 {
-                                    recipientEmailAddressType = OutlookContactManager.ConvertEmailAddressToSMTPType(addressEntry.Application, addressEntry.Type, addressEntry.Address);
-                                    contactContextMenus = this.SearchContactList(addressEntry.Name, addressEntry.Address, recipientEmailAddressType);
+                                    recipientSmtpAddress = OutlookContactManager.ConvertEmailAddressToSMTPType(addressEntry.Application, addressEntry.Type, addressEntry.Address);
+                                    contactContextMenus = this.SearchContactList(addressEntry.Name, addressEntry.Address, recipientSmtpAddress);
                                     this.InsertRecipientList(contactContextMenus);
                                 }
                             }
                         }
                         else
                         {
-                            recipientEmailAddressType = OutlookContactManager.ConvertEmailAddressToSMTPType(recipient.Application, recipient.AddressEntry.Type, recipient.AddressEntry.Address);
-                            contactContextMenus = this.SearchContactList(recipient.AddressEntry.Name, recipient.AddressEntry.Address, recipientEmailAddressType);
+                            recipientSmtpAddress = OutlookContactManager.ConvertEmailAddressToSMTPType(recipient.Application, recipient.AddressEntry.Type, recipient.AddressEntry.Address);
+                            contactContextMenus = this.SearchContactList(recipient.AddressEntry.Name, recipient.AddressEntry.Address, recipientSmtpAddress);
                             this.InsertRecipientList(contactContextMenus);
                         }
                     }
@@ -213,7 +213,7 @@ namespace Lorvolin.CA.OutlookIntegration2007.AddIn
                     // Recipients EmailAddress
                     if (mailItem.Recipients != null)
                     {
-                        this.PopulateEmailContactMenuOfReceipients(mailItem);
+                        this.PopulateEmailContactMenuOfRecipients(mailItem);
                     }
                 }
             }

@@ -71,7 +71,7 @@ namespace Lorvolin.CA.OutlookIntegration2007.AddIn
                     {
                         foreach (var emailInfo in emailInfoList)
                         {
-                            outgoingMail = GetReceipient(outgoingMail, emailInfo, emailInfo.Email);                            
+                            outgoingMail = AddRecipient(outgoingMail, emailInfo, emailInfo.Email);                            
                         }
                     }
                     // Display(false) is non-modal, so the call returns while the message window
@@ -105,7 +105,7 @@ namespace Lorvolin.CA.OutlookIntegration2007.AddIn
         /// <summary>
         /// email id を outlook Reciptientsに設定する。
         /// </summary>
-        private static MailItem GetReceipient(MailItem outgoingMail, EmailInfo emailInfo, string name)
+        private static MailItem AddRecipient(MailItem outgoingMail, EmailInfo emailInfo, string name)
         {
             DebugLog.Instance.Enter(MethodBase.GetCurrentMethod());
             Recipient objRecipient = outgoingMail.Recipients.Add(name);

@@ -27,9 +27,9 @@ namespace Lorvolin.CA.OutlookIntegration2007.AddIn
         /// <summary>
         /// Method name for exchange distribution list
         /// </summary>
-        private const string GetExchangeDitributionList = "GetExchangeDistributionList";
+        private const string GetExchangeDistributionList = "GetExchangeDistributionList";
         /// <summary>
-        /// PrimarySmptAddress
+        /// PrimarySmtpAddress
         /// </summary>
         private const string PrimarySMTPAddress = "PrimarySmtpAddress";
     #endregion
@@ -114,11 +114,11 @@ namespace Lorvolin.CA.OutlookIntegration2007.AddIn
         {
             if (addressEntry != null)
             {
-                // Assign the smptp element name based on user type
-                string smptpElementName = GetUserInfoMethodName(addressEntry.AddressEntryUserType);
+                // Assign the method name based on user type
+                string methodName = GetUserInfoMethodName(addressEntry.AddressEntryUserType);
 
                 // Get the entryUser object from addressEntry based on the user type
-                object entryUser = addressEntry.GetType().InvokeMember(smptpElementName,
+                object entryUser = addressEntry.GetType().InvokeMember(methodName,
                     BindingFlags.InvokeMethod,
                     null, addressEntry, new object[] { });
 
@@ -160,7 +160,7 @@ namespace Lorvolin.CA.OutlookIntegration2007.AddIn
             }
             else
             {
-                methodName = GetExchangeDitributionList;
+                methodName = GetExchangeDistributionList;
             }
             return methodName;
         }

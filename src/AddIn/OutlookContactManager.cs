@@ -227,11 +227,9 @@ namespace Lorvolin.CA.OutlookIntegration2007.AddIn
 
             try
             {
-                // Must match the 5000 in the limit check in the finally block below.
-                const int capacity = 5000;
-                List<IContactContextMenu> contactInfos = new List<IContactContextMenu>(capacity);
+                List<IContactContextMenu> contactInfos = new List<IContactContextMenu>(MaxOutlookContactItems);
                 // Outlook Items collections are 1-based, so i runs from 1 to Count inclusive.
-                for (int i = 1; contactInfos.Count < capacity && i <= contactItems.Count; ++i)
+                for (int i = 1; contactInfos.Count < MaxOutlookContactItems && i <= contactItems.Count; ++i)
                 {
                     ContactItem contactItem = contactItems[i] as ContactItem;
                     // Folder items that are not ContactItem are skipped and do not count toward
@@ -262,13 +260,13 @@ namespace Lorvolin.CA.OutlookIntegration2007.AddIn
             {
                 // Always posted, even after an exception, so the progress box opened in
                 // GetOutlookContacts is closed. The limit notice is shown only when the stored
-                // total has reached 5000.
+                // total has reached MaxOutlookContactItems.
                 thisAddIn.Controller.UIThreadAccessor.BeginInvoke(new MethodInvoker(() =>
                     {
                         MessageBoxManager.Instance.CloseModelessMessageBox();
 
                         //check if contact limit is reached
-                        if (TotalOutlookContactItems() >= 5000)
+                        if (TotalOutlookContactItems() >= MaxOutlookContactItems)
                         {
                             MessageBoxManager.Instance.ShowModalMessageBox(OILanguageController.GetInstance.InfoMessage.Category,
                                 OILanguageController.GetInstance.InfoMessage.ContactLimitReached,

@@ -47,14 +47,14 @@ namespace Lorvolin.CA.OutlookIntegration2007.AddIn
             if (mailItem != null)
             {
                 //Get Senders
-                string emailType = OutlookContactManager.ConvertEmailAddressToSMTPType(mailItem.Application, mailItem.SenderEmailType, mailItem.SenderEmailAddress);
-                List<IContactContextMenu> senderContactList = SearchContactList(mailItem.SenderName, mailItem.SenderEmailAddress, emailType);
+                string senderSmtpAddress = OutlookContactManager.ConvertEmailAddressToSMTPType(mailItem.Application, mailItem.SenderEmailType, mailItem.SenderEmailAddress);
+                List<IContactContextMenu> senderContactList = SearchContactList(mailItem.SenderName, mailItem.SenderEmailAddress, senderSmtpAddress);
                 InsertSenderList(senderContactList);
             }
             DebugLog.Instance.Exit(MethodBase.GetCurrentMethod());
         }
 
-        void PopulateEmailContactMenuOfReceipients(MailItem mailItem)
+        void PopulateEmailContactMenuOfRecipients(MailItem mailItem)
         {
             DebugLog.Instance.Enter(MethodBase.GetCurrentMethod());
             if (mailItem != null)
@@ -64,11 +64,11 @@ namespace Lorvolin.CA.OutlookIntegration2007.AddIn
                 {
                     // Only To, Cc and Bcc recipients are matched; any other recipient type is
                     // skipped.
-                    if ((recipient.Type == 1) || // To
-                        (recipient.Type == 2) || // Cc
-                        (recipient.Type == 3)) // Bcc
+                    if ((recipient.Type == (int)OlMailRecipientType.olTo) ||
+                        (recipient.Type == (int)OlMailRecipientType.olCC) ||
+                        (recipient.Type == (int)OlMailRecipientType.olBCC))
                     {
-                        string str = string.Empty;
+                        string recipientSmtpAddress = string.Empty;
                         List<IContactContextMenu> contextMenus = new List<IContactContextMenu>();
 
                         //Recipient.DisplayType
@@ -91,7 +91,7 @@ namespace Lorvolin.CA.OutlookIntegration2007.AddIn
                             {
                                 entries = recipient.AddressEntry.Members;
                             }
-                            catch (System.Exception ex)
+                            catch (System.Exception)
                             {
                                 isSuccessful = false;
                             }
@@ -101,8 +101,8 @@ namespace Lorvolin.CA.OutlookIntegration2007.AddIn
                             // dropped.
                             if (isSuccessful == false) // Case 1: the members of the distribution list cannot be expanded
                             {
-                                str = OutlookContactManager.ConvertEmailAddressToSMTPType(recipient.Application, recipient.AddressEntry.Type, recipient.AddressEntry.Address);
-                                contextMenus = SearchContactList(recipient.AddressEntry.Name, recipient.AddressEntry.Address, str);
+                                recipientSmtpAddress = OutlookContactManager.ConvertEmailAddressToSMTPType(recipient.Application, recipient.AddressEntry.Type, recipient.AddressEntry.Address);
+                                contextMenus = SearchContactList(recipient.AddressEntry.Name, recipient.AddressEntry.Address, recipientSmtpAddress);
                                 InsertRecipientList(contextMenus);
                             }
                             else // Case 2:Normally, get expanded members' address
@@ -111,16 +111,16 @@ namespace Lorvolin.CA.OutlookIntegration2007.AddIn
                                 // list of five members gives five lookups and five inserts.
                                 foreach (AddressEntry entry in entries)
                                 {
-                                    str = OutlookContactManager.ConvertEmailAddressToSMTPType(entry.Application, entry.Type, entry.Address);
-                                    contextMenus = SearchContactList(entry.Name, entry.Address, str);
+                                    recipientSmtpAddress = OutlookContactManager.ConvertEmailAddressToSMTPType(entry.Application, entry.Type, entry.Address);
+                                    contextMenus = SearchContactList(entry.Name, entry.Address, recipientSmtpAddress);
                                     InsertRecipientList(contextMenus);
                                 }
                             }
                         }
                         else
                         {
-                            str = OutlookContactManager.ConvertEmailAddressToSMTPType(recipient.Application, recipient.AddressEntry.Type, recipient.AddressEntry.Address);
-                            contextMenus = SearchContactList(recipient.AddressEntry.Name, recipient.AddressEntry.Address, str);
+                            recipientSmtpAddress = OutlookContactManager.ConvertEmailAddressToSMTPType(recipient.Application, recipient.AddressEntry.Type, recipient.AddressEntry.Address);
+                            contextMenus = SearchContactList(recipient.AddressEntry.Name, recipient.AddressEntry.Address, recipientSmtpAddress);
                             InsertRecipientList(contextMenus);
                         }
                     }
@@ -166,10 +166,10 @@ namespace Lorvolin.CA.OutlookIntegration2007.AddIn
             {
                 //If email is from Voice Mail extract info from email headers.
                 //This way we save lot of time searching in Outlook
-                string headerFrom = ExtendedMapiHelper.Instance.ReadMessageHeader(mailItem, "X-Mailer");
+                string xMailerVersion = ExtendedMapiHelper.Instance.ReadMessageHeader(mailItem, "X-Mailer");
                 // Mails whose X-Mailer header contains NS1000 are matched only by the Caller-ID
                 // header number, and their sender and recipients are skipped.
-                if (!String.IsNullOrEmpty(headerFrom) && headerFrom.Contains("NS1000"))
+                if (!String.IsNullOrEmpty(xMailerVersion) && xMailerVersion.Contains("NS1000"))
                 {
                     PopulateCallerContactMenu(mailItem);
                 }
@@ -183,7 +183,7 @@ namespace Lorvolin.CA.OutlookIntegration2007.AddIn
                     }
                     if (mailItem.Recipients != null)
                     {
-                        PopulateEmailContactMenuOfReceipients(mailItem);
+                        PopulateEmailContactMenuOfRecipients(mailItem);
                     }
                 }
             }
@@ -219,8 +219,7 @@ namespace Lorvolin.CA.OutlookIntegration2007.AddIn
                 }
             }
             DebugLog.Instance.Exit(MethodBase.GetCurrentMethod());
-            RibbonContactMenu temp = contactMenu as RibbonContactMenu; 
-            return temp;
+            return contactMenu;
         }
 
         /// <summary>

@@ -17,7 +17,7 @@ namespace Lorvolin.CA.OutlookIntegration2007.CallControlRibbonItems
         /// <summary>
         /// Constructor
         /// </summary>
-        /// <param name="ribbonTab"><see cref="Lorvolin.CA.OutlookIntegration2007.InspectorRibbonTab.AbstractInspectorRibbonTab"/>. Which owned the ObjectControRibbonItem</param>
+        /// <param name="ribbonTab"><see cref="Lorvolin.CA.OutlookIntegration2007.InspectorRibbonTab.AbstractInspectorRibbonTab"/>. Which owns this ribbon item</param>
         public CallStatusRibbonItem(AbstractInspectorRibbonTab ribbonTab)
             : base(ribbonTab, CallControlButtonType.Status)
         {
@@ -116,51 +116,51 @@ namespace Lorvolin.CA.OutlookIntegration2007.CallControlRibbonItems
                     return;
                 }
 
-                System.Drawing.Image getImage = null;
-                string getCaption = string.Empty;
-                // Null info, an empty status or an unlisted status leaves getImage null and
-                // getCaption empty, so the previous image and caption stay.
+                System.Drawing.Image image = null;
+                string caption = string.Empty;
+                // Null info, an empty status or an unlisted status leaves image null and
+                // caption empty, so the previous image and caption stay.
                 if (this.currentCallControlInfo != null && !string.IsNullOrEmpty(this.currentCallControlInfo.CallStatus))
                 {
                     switch (this.currentCallControlInfo.CallStatus)
                     {
                         case "IncomingRinging":
-                            getImage = Resources.ringing_png32;
-                            getCaption = OILanguageController.GetInstance.Call.StatusIncoming;
+                            image = Resources.ringing_png32;
+                            caption = OILanguageController.GetInstance.Call.StatusIncoming;
                             break;
                         case "OutgoingRinging":
-                            getImage = Resources.ringing_png32;
-                            getCaption = OILanguageController.GetInstance.Call.StatusRinging;
+                            image = Resources.ringing_png32;
+                            caption = OILanguageController.GetInstance.Call.StatusRinging;
                             break;
                         case "Recall":
-                            getImage = Resources.ringing_png32;
-                            getCaption = OILanguageController.GetInstance.Call.StatusRecall;
+                            image = Resources.ringing_png32;
+                            caption = OILanguageController.GetInstance.Call.StatusRecall;
                             break;
                         case "Talking":
-                            getImage = Resources.busy_png32;
-                            getCaption = OILanguageController.GetInstance.Call.StatusConnected;
+                            image = Resources.busy_png32;
+                            caption = OILanguageController.GetInstance.Call.StatusConnected;
                             break;
                         case "Hold":
-                            getImage = Resources.onhold_png32;
-                            getCaption = OILanguageController.GetInstance.Call.StatusHold;
+                            image = Resources.onhold_png32;
+                            caption = OILanguageController.GetInstance.Call.StatusHold;
                             break;
                         // A conference has its own image but reuses the connected caption, the
                         // same caption as Talking.
                         case "Conferenced":
-                            getImage = Resources.conference_status_png32;
-                            getCaption = OILanguageController.GetInstance.Call.StatusConnected;
+                            image = Resources.conference_status_png32;
+                            caption = OILanguageController.GetInstance.Call.StatusConnected;
                             break;
                     }
                 }
 
-                if (getImage != null)
+                if (image != null)
                 {
-                    this.Image = getImage;
+                    this.Image = image;
                 }
 
-                if (!string.IsNullOrEmpty(getCaption))
+                if (!string.IsNullOrEmpty(caption))
                 {
-                    this.Caption = getCaption;
+                    this.Caption = caption;
                 }
             }
             catch (Exception e)

@@ -17,7 +17,7 @@ namespace Lorvolin.CA.OutlookIntegration2007.CallControlRibbonItems
         /// <summary>
         /// Constructor
         /// </summary>
-        /// <param name="ribbonTab"><see cref="Lorvolin.CA.OutlookIntegration2007.InspectorRibbonTab.AbstractInspectorRibbonTab"/>. Which owned the ObjectControRibbonItem</param>
+        /// <param name="ribbonTab"><see cref="Lorvolin.CA.OutlookIntegration2007.InspectorRibbonTab.AbstractInspectorRibbonTab"/>. Which owns this ribbon item</param>
         public RecordToVMRibbonItem(AbstractInspectorRibbonTab ribbonTab)
             : base(ribbonTab, CallControlButtonType.VideoMail)
         {

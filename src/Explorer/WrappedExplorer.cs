@@ -46,14 +46,14 @@ namespace Lorvolin.CA.OutlookIntegration2007.Explorer {
         /// <summary>
         /// Set once by CommandBarInitialRowIndex and returned to the default in Deinitialize.
         /// </summary>
-        private int commandInitialBarRowIndex = DefaultCommandBarRowIndex;
+        private int commandBarInitialRowIndex = DefaultCommandBarRowIndex;
         /// <summary>
         /// Only the main explorer gets a command bar, so for other explorers Initialize and
         /// Deinitialize loop over an empty list.
         /// </summary>
         private List<AbstractExplorerCommandBar> commandBarList = new List<AbstractExplorerCommandBar>();
         private bool isMainExplorer;
-        private bool isControlHided;
+        private bool isControlHidden;
         #endregion
 
         #region Public Property
@@ -78,11 +78,11 @@ namespace Lorvolin.CA.OutlookIntegration2007.Explorer {
             // Write-once: later sets are ignored until Deinitialize resets the index to the
             // default.
             set {
-                if (DefaultCommandBarRowIndex == this.commandInitialBarRowIndex) {
-                    this.commandInitialBarRowIndex = value;
+                if (DefaultCommandBarRowIndex == this.commandBarInitialRowIndex) {
+                    this.commandBarInitialRowIndex = value;
                 }
             }
-            get { return this.commandInitialBarRowIndex; }
+            get { return this.commandBarInitialRowIndex; }
         }
 
         /// <summary>
@@ -138,7 +138,7 @@ namespace Lorvolin.CA.OutlookIntegration2007.Explorer {
                     item.Deinitialize();
                 }
                 this.commandBarList.Clear();
-                this.commandInitialBarRowIndex = DefaultCommandBarRowIndex;
+                this.commandBarInitialRowIndex = DefaultCommandBarRowIndex;
                 if (this.handle != IntPtr.Zero) {
                     this.handle = IntPtr.Zero;
                 }
@@ -230,12 +230,12 @@ namespace Lorvolin.CA.OutlookIntegration2007.Explorer {
                 // Only explorers other than the main one have their matching toolbar controls
                 // hidden on activation.
                 if (!this.isMainExplorer) {
-                    if (!this.isControlHided) {
+                    if (!this.isControlHidden) {
                         Object missing = Type.Missing;
                         List<string> targetList = new List<string>(Constant.Explorer.Tag.ExplorerItems);
                         foreach (string item in targetList) {
-                            // Type 1 with the tag finds controls by tag in every command bar of
-                            // this explorer; a null result is skipped.
+                            // Id 1, the Id of every custom control, with the tag finds controls by
+                            // tag in every command bar of this explorer; a null result is skipped.
                             CommandBarControls controls = this.explorer.CommandBars.FindControls(missing, 1, item, missing);
                             if (null != controls) {
                                 foreach (CommandBarControl control in controls) {
@@ -246,7 +246,7 @@ namespace Lorvolin.CA.OutlookIntegration2007.Explorer {
                             }
                         }
                     } else {
-                        this.isControlHided = true;
+                        this.isControlHidden = true;
                     }
                 }
                 // Activated is raised after any hiding, and is skipped if the hiding throws first.

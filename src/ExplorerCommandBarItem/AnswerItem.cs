@@ -22,7 +22,7 @@ namespace Lorvolin.CA.OutlookIntegration2007.ExplorerCommandBarItem
         /// <summary>
         /// Initializes a new instance of the AnswerItem class.
         /// </summary>
-        /// <param name="commandBar"><see cref="Lorvolin.CA.OutlookIntegration2007.ExplorerCommandBars.AbstractExplorerCommandBar"/>. Which owned the ObjectControExplorerCommandBarItem</param>
+        /// <param name="commandBar"><see cref="Lorvolin.CA.OutlookIntegration2007.ExplorerCommandBars.AbstractExplorerCommandBar"/>. Which owns this command bar item</param>
         /// <param name="addSeparator">True if add separator, else false</param>
         public AnswerItem(AbstractExplorerCommandBar commandBar, bool addSeparator)
             : base(commandBar)

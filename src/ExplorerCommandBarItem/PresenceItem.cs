@@ -1,4 +1,5 @@
 using Microsoft.Office.Interop.Outlook;
+using Lorvolin.CA.OutlookIntegrationCommon.AddIn;
 using Lorvolin.CA.OutlookIntegrationCommon.Common;
 using Lorvolin.CA.OutlookIntegrationCommon.Language;
 using Lorvolin.CA.OutlookIntegrationCommon.PresencePanel;
@@ -343,14 +344,13 @@ namespace Lorvolin.CA.OutlookIntegration2007.ExplorerCommandBarItem
             PanelScreenData panelData = new PanelScreenData();
             string xPos = this.CommandBar.WrappedExplorer.Manager.ThisAddIn.Controller.SettingsManager.GetData("PresenceXPos");
             string yPos = this.CommandBar.WrappedExplorer.Manager.ThisAddIn.Controller.SettingsManager.GetData("PresenceYPos");
-            string notSet = "NOTSET";
             // A missing or non-numeric width falls back to 600 and a missing or non-numeric height
             // to 300. Saved values are used as they stand, with no range check.
             panelData.Width = ParseIntegerValue(this.CommandBar.WrappedExplorer.Manager.ThisAddIn.Controller.SettingsManager.GetData("PresenceWidth"), 600);
             panelData.Height = ParseIntegerValue(this.CommandBar.WrappedExplorer.Manager.ThisAddIn.Controller.SettingsManager.GetData("PresenceHeight"), 300);
             // Centring happens only when both coordinates are still "NOTSET". If just one of them
             // is set, the else branch runs and the unset one falls back to 20.
-            if ((xPos == notSet) && (yPos == notSet))
+            if ((xPos == SettingsManager.NotSet) && (yPos == SettingsManager.NotSet))
             {
                 // center it first time for horiz and vert
                 panelData.YPos = (this.CommandBar.WrappedExplorer.Explorer.Height - panelData.Height) / 2;

@@ -174,12 +174,12 @@ namespace Lorvolin.CA.OutlookIntegration2007.ExplorerCommandBarItem
             {
                 // The list is read on every click, so the menu always offers the manager's current
                 // statuses.
-                List<PresenceStatus> PresenceStatusList = this.CommandBar.WrappedExplorer.Manager.ThisAddIn.Controller.PresenceManager.PresenceStatusList;
+                List<PresenceStatus> presenceStatusList = this.CommandBar.WrappedExplorer.Manager.ThisAddIn.Controller.PresenceManager.PresenceStatusList;
 
                 int top = ctrl.Top + ctrl.Height;
                 int left = ctrl.Left;
 
-                this.presenceMenu.Show(PresenceStatusList, left, top);
+                this.presenceMenu.Show(presenceStatusList, left, top);
             }
             catch (Exception exception)
             {

@@ -18,13 +18,13 @@ namespace Lorvolin.CA.OutlookIntegration2007.Helper
 
         #endregion
         #region --- FIELDS ---
-        private static readonly ExtendedMapiHelper xmailer = new ExtendedMapiHelper();
+        private static readonly ExtendedMapiHelper instance = new ExtendedMapiHelper();
 
         public static ExtendedMapiHelper Instance
         {
             get
             {
-                return xmailer;
+                return instance;
             }
         }
 

@@ -121,7 +121,7 @@ namespace Lorvolin.CA.OutlookIntegration2007.InspectorRibbonItems
         {
             DebugLog.Instance.Enter(System.Reflection.MethodBase.GetCurrentMethod());
 
-            Boolean flag = false;
+            Boolean enabled = false;
             // If the call info is missing, or it has no entry for this button type, the button is
             // disabled.
             if (currentCallControlInfo != null)
@@ -129,32 +129,32 @@ namespace Lorvolin.CA.OutlookIntegration2007.InspectorRibbonItems
                 if (currentCallControlInfo.CallControlButton != null &&
                     currentCallControlInfo.CallControlButton.ContainsKey(callControlButtonType) == true)
                 {
-                    flag = currentCallControlInfo.CallControlButton[callControlButtonType].Enabled;
+                    enabled = currentCallControlInfo.CallControlButton[callControlButtonType].Enabled;
                 }
             }
 
             DebugLog.Instance.Exit(System.Reflection.MethodBase.GetCurrentMethod());
 
-            return flag;
+            return enabled;
         }
 
         protected override bool CheckSupported()
         {
             DebugLog.Instance.Enter(System.Reflection.MethodBase.GetCurrentMethod());
 
-            Boolean flag = false;
+            Boolean visible = false;
             if (currentCallControlInfo != null)
             {
                 if (currentCallControlInfo.CallControlButton != null &&
                     currentCallControlInfo.CallControlButton.ContainsKey(callControlButtonType) == true)
                 {
-                    flag = currentCallControlInfo.CallControlButton[callControlButtonType].Visible;
+                    visible = currentCallControlInfo.CallControlButton[callControlButtonType].Visible;
                 }
             }
 
             DebugLog.Instance.Exit(System.Reflection.MethodBase.GetCurrentMethod());
 
-            return flag;
+            return visible;
         }
 
         protected override void UpdateAvailability()

@@ -56,7 +56,7 @@ namespace Lorvolin.CA.OutlookIntegration2007.InspectorRibbonTab
             Microsoft.Office.Core.IRibbonUI ribbon)
             : base(wrappedInspector, ribbon)
         {
-            Logger log = ((Logger)LIF.DebugLog.Instance);
+            Logger log = LIF.DebugLog.Instance;
             log.Enter(MethodBase.GetCurrentMethod());
             // Any exception is only logged, leaving the tab partly built: a failure in
             // GetMessageType, for example, leaves FilePathCollection null and no ribbon items
@@ -74,7 +74,7 @@ namespace Lorvolin.CA.OutlookIntegration2007.InspectorRibbonTab
 
                 // Non-mail items give null here and keep isNS1000 false, yet MessageType is still
                 // read from the same CurrentItem below.
-                Outlook.MailItem msg = ((Outlook._Inspector)wrappedInspector.Inspector).CurrentItem as Outlook.MailItem;
+                Outlook.MailItem msg = wrappedInspector.Inspector.CurrentItem as Outlook.MailItem;
                 if (msg != null)
                 {
                     // MailItem から NS1000 由来のものかを判別
@@ -92,7 +92,7 @@ namespace Lorvolin.CA.OutlookIntegration2007.InspectorRibbonTab
 
                 this.MessageType =
                     wrappedInspector.Manager.ThisAddIn.EmailManager.AttachmentManager.GetMessageType(
-                            ((Outlook._Inspector)wrappedInspector.Inspector).CurrentItem);
+                            wrappedInspector.Inspector.CurrentItem);
 
                 // Only the keys for the message type are present: Sound and DoubleSound give Sound,
                 // Fax gives Fax, FaxWithSound gives both, and any other type leaves the dictionary empty.
@@ -105,7 +105,7 @@ namespace Lorvolin.CA.OutlookIntegration2007.InspectorRibbonTab
                     // 添付ファイルから音声ファイルのパスを取得
                  this.filePathCollection[FileType.Sound]=
                         wrappedInspector.Manager.ThisAddIn.EmailManager.AttachmentManager.GetAttachedSoundPath(
-                             ((Outlook._Inspector)wrappedInspector.Inspector).CurrentItem);                               
+                             wrappedInspector.Inspector.CurrentItem);                               
                 }
                 if (this.MessageType == MessageType.Fax ||
                     this.MessageType == MessageType.FaxWithSound)
@@ -113,7 +113,7 @@ namespace Lorvolin.CA.OutlookIntegration2007.InspectorRibbonTab
                     // 添付ファイルから PDF ファイルのパスを取得
                     this.filePathCollection[FileType.Fax] =
                         wrappedInspector.Manager.ThisAddIn.EmailManager.AttachmentManager.GetAttachedFaxPath(
-                            ((Outlook._Inspector)wrappedInspector.Inspector).CurrentItem);
+                            wrappedInspector.Inspector.CurrentItem);
                 }
 
                 this.RibbonItemCollection.Clear();
@@ -136,7 +136,7 @@ namespace Lorvolin.CA.OutlookIntegration2007.InspectorRibbonTab
             }
             catch (Exception ex)
             {
-                ((Logger)LIF.ErrorLog.Instance).Error(MethodBase.GetCurrentMethod(), ex.Message);
+                LIF.ErrorLog.Instance.Error(MethodBase.GetCurrentMethod(), ex.Message);
             }
             log.Exit(MethodBase.GetCurrentMethod());
         }
@@ -149,7 +149,7 @@ namespace Lorvolin.CA.OutlookIntegration2007.InspectorRibbonTab
         /// <returns>true: 音声機能タブ表示済み/false: 音声機能タブ未表示</returns>
         public bool IsNS1000Visible()
         {
-             Logger log = ((Logger)LIF.DebugLog.Instance);
+             Logger log = LIF.DebugLog.Instance;
              log.Enter(MethodBase.GetCurrentMethod());
              log.Exit(MethodBase.GetCurrentMethod());
              
