@@ -88,6 +88,21 @@ namespace Lorvolin.CA.OutlookIntegration2007.Tests
             return this.Run("items").Split('\n').First(line => line.Contains(text)).Split(' ')[0];
         }
 
+        /// <summary>The number of the last item in the start's `items`.</summary>
+        public string LastItem()
+        {
+            return this.Run("items").Split('\n').Length.ToString();
+        }
+
+        /// <summary>Closes the open item windows, at most ten.</summary>
+        public void CloseWindows()
+        {
+            for (int i = 0; i < 10 && this.Run("windows").Contains("inspector"); i++)
+            {
+                this.Run("close");
+            }
+        }
+
         /// <summary>Runs the action and returns what the server logs until the awaited text and a little after.</summary>
         public string ServerLog(Action action, string awaited)
         {

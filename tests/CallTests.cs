@@ -189,7 +189,7 @@ namespace Lorvolin.CA.OutlookIntegration2007.Tests
             this.fixture.Run("contact \"Hand Lee\" 0466-1009");
             this.fixture.Run("type CA_exp_CallComboBox 04661009");
             this.fixture.WaitForCalls("201 OutgoingRinging 04661009");
-            this.fixture.Run("open " + this.fixture.Run("items").Split('\n').Length);
+            this.fixture.Run("open " + this.fixture.LastItem());
             this.WaitForButton("CallStatus", "Ringing", true);
             this.fixture.Run("press HangUp");
             this.WaitForButton("CallStatus", "Ringing", false);

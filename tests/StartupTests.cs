@@ -39,7 +39,7 @@ namespace Lorvolin.CA.OutlookIntegration2007.Tests
         public void ContactAndReadMailWindowsGetTheirTabs()
         {
             this.fixture.Run("contact \"Tab Test\" 0399001");
-            this.fixture.Run("open " + this.LastItem());
+            this.fixture.Run("open " + this.fixture.LastItem());
             string contact = this.fixture.Run("ribbon");
             this.fixture.Run("close");
             Assert.Contains("tab Lorvolin PBX label=\"Lorvolin PBX\"", contact);
@@ -47,7 +47,7 @@ namespace Lorvolin.CA.OutlookIntegration2007.Tests
             Assert.Contains("button Answer label=\"Answer\"", contact);
 
             this.fixture.Run("mail \"Pat <pat@example.com>\" Hello to=alice@example.com");
-            this.fixture.Run("open " + this.LastItem());
+            this.fixture.Run("open " + this.fixture.LastItem());
             string mail = this.fixture.Run("ribbon");
             this.fixture.Run("close");
             Assert.Contains("group Unified Messaging label=\"Unified Messaging\" visible=false", mail);
@@ -65,7 +65,7 @@ namespace Lorvolin.CA.OutlookIntegration2007.Tests
         public void SettingsWrittenAreReadBackAfterARestart()
         {
             SettingsManager written = new SettingsManager();
-            Assert.Equal("NOTSET", written.GetData("WebMCUrl"));
+            Assert.Equal(SettingsManager.NotSet, written.GetData("WebMCUrl"));
             written.SetData("WebMCUrl", "http://127.0.0.1/mc");
             written.Save();
             Assert.Equal("http://127.0.0.1/mc", new SettingsManager().GetWebMCUrl);
@@ -101,11 +101,6 @@ namespace Lorvolin.CA.OutlookIntegration2007.Tests
             ThisAddIn addIn = new ThisAddIn();
             ((IEntryPoint)addIn).Initialize(new AddInLoader(addIn, outlook));
             return ((IOfficeEntryPoint)addIn).CreateRibbonExtensibilityObject();
-        }
-
-        private string LastItem()
-        {
-            return this.fixture.Run("items").Split('\n').Length.ToString();
         }
     }
 }

@@ -83,7 +83,7 @@ namespace Lorvolin.CA.OutlookIntegration2007.Tests
             this.fixture.Run("click CA_exp_Answer");
             this.fixture.WaitForCalls("201 Talking 5550101");
             this.HangUp();
-            this.CloseWindows();
+            this.fixture.CloseWindows();
         }
 
         [Fact]
@@ -110,7 +110,7 @@ namespace Lorvolin.CA.OutlookIntegration2007.Tests
             this.fixture.Run("click CA_exp_ParkRetrieve");
             this.fixture.WaitForCalls("201 Talking 5550102");
             this.HangUp();
-            this.CloseWindows();
+            this.fixture.CloseWindows();
         }
 
         [Fact]
@@ -119,14 +119,14 @@ namespace Lorvolin.CA.OutlookIntegration2007.Tests
             this.fixture.Pbx.Execute("ring 5550103 201");
             this.fixture.WaitFor("toolbar", "CA_exp_CallStatus caption=\"Active Call\"");
             this.fixture.WaitFor("windows", "inspector");
-            this.CloseWindows();
+            this.fixture.CloseWindows();
             this.fixture.Run("click CA_exp_CallStatus");
             Assert.Contains("menu item: 5550103 - Incoming Call", this.fixture.Run("menus"));
             this.fixture.Run("choose 5550103 - Incoming Call");
             this.fixture.WaitFor("windows", "inspector contact");
             this.HangUp();
             this.fixture.WaitFor("toolbar", "CA_exp_CallStatus caption=\"No Call\"");
-            this.CloseWindows();
+            this.fixture.CloseWindows();
         }
 
         [Fact]
@@ -201,14 +201,6 @@ namespace Lorvolin.CA.OutlookIntegration2007.Tests
         {
             this.fixture.Run(itemText == null ? "select" : "select " + this.fixture.ItemNumber(itemText));
             return this.fixture.Run("toolbar").Contains("CA_exp_Contact caption=\"Contact\" visible=true enabled=true");
-        }
-
-        private void CloseWindows()
-        {
-            while (this.fixture.Run("windows").Contains("inspector"))
-            {
-                this.fixture.Run("close");
-            }
         }
     }
 }

@@ -43,7 +43,7 @@ namespace Lorvolin.CA.OutlookIntegration2007.Tests
         public void GroupShowsOnlyForVoicemailSystemMails()
         {
             Assert.Contains("group Unified Messaging label=\"Unified Messaging\" visible=true", this.Open(Voicemail, "X-Mailer=NS1000 UM", "a1.wav"));
-            this.CloseAll();
+            this.fixture.CloseWindows();
             Assert.Contains("group Unified Messaging label=\"Unified Messaging\" visible=false", this.Open("\"Bob <bob@x.local>\"", "X-Mailer=Mailer 2", "a1.wav"));
         }
 
@@ -147,7 +147,7 @@ namespace Lorvolin.CA.OutlookIntegration2007.Tests
             }
             finally
             {
-                this.CloseAll();
+                this.fixture.CloseWindows();
                 File.WriteAllText(this.fixture.SettingsFile, settings);
                 this.fixture.Restart();
             }
@@ -162,21 +162,20 @@ namespace Lorvolin.CA.OutlookIntegration2007.Tests
                 string ribbon = this.Open(Voicemail, "X-Mailer=NS1000", "Caller-ID=3344", "v6.wav");
                 Assert.Contains("dynamicMenu Contact label=\"Contact\" visible=true enabled=true", ribbon);
                 Assert.Contains("una@caller.local", this.fixture.Run("menu Contact"));
-                this.CloseAll();
+                this.fixture.CloseWindows();
                 ribbon = this.Open(Voicemail, "X-Mailer=NS1000", "v7.wav");
                 Assert.Contains("dynamicMenu Contact label=\"Contact\" visible=true enabled=false", ribbon);
             }
             finally
             {
-                this.CloseAll();
-                string[] items = this.fixture.Run("items").Split('\n');
-                this.fixture.Run("delete " + items.First(l => l.Contains("Una Caller")).Split(' ')[0]);
+                this.fixture.CloseWindows();
+                this.fixture.Run("delete " + this.fixture.ItemNumber("Una Caller"));
             }
         }
 
         public void Dispose()
         {
-            this.CloseAll();
+            this.fixture.CloseWindows();
             Environment.SetEnvironmentVariable("PATH", this.path);
             foreach (string file in Directory.GetFiles(this.folder))
             {
@@ -219,8 +218,7 @@ namespace Lorvolin.CA.OutlookIntegration2007.Tests
                 }
             }
             this.fixture.Run(command);
-            int count = this.fixture.Run("items").Split('\n').Length;
-            this.fixture.Run("open " + count);
+            this.fixture.Run("open " + this.fixture.LastItem());
             return this.fixture.Run("ribbon");
         }
 
@@ -262,14 +260,6 @@ namespace Lorvolin.CA.OutlookIntegration2007.Tests
             finally
             {
                 this.fixture.Pbx.Log = old;
-            }
-        }
-
-        private void CloseAll()
-        {
-            for (int i = 0; i < 10 && this.fixture.Run("windows").Contains("inspector"); i++)
-            {
-                this.fixture.Run("close");
             }
         }
     }

@@ -156,9 +156,9 @@ namespace OutlookHost
                     StandInItem deleted = this.Item(words[1]);
                     return (deleted.Delete() ? "deleted: " : "not deleted: ") + deleted.Summary;
                 case "select":
-                    object[] selection = words.Skip(1).Select(w => (object)this.Item(w)).ToArray();
+                    StandInItem[] selection = words.Skip(1).Select(w => this.Item(w)).ToArray();
                     this.MainExplorer.Select(selection);
-                    return "selected: " + string.Join("; ", selection.Cast<StandInItem>().Select(item => item.Summary));
+                    return "selected: " + string.Join("; ", selection.Select(item => item.Summary));
                 case "toolbar":
                     return Lines(this.MainExplorer.Bars.Describe());
                 case "click":

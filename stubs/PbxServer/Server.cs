@@ -272,11 +272,11 @@ namespace PbxServer
         /// <summary>
         /// Answers one request of a client.
         /// </summary>
-        private void Handle(Session session, string[] f)
+        private void Handle(Session session, string[] fields)
         {
-            string request = f[0];
-            string arg1 = f.Length > 1 ? f[1] : string.Empty;
-            string arg2 = f.Length > 2 ? f[2] : string.Empty;
+            string request = fields[0];
+            string arg1 = fields.Length > 1 ? fields[1] : string.Empty;
+            string arg2 = fields.Length > 2 ? fields[2] : string.Empty;
             if (request == "LOGIN")
             {
                 this.Login(session, arg1, arg2);

@@ -32,9 +32,9 @@ namespace OfficeStandIn
                 {
                     continue;
                 }
-                string[] f = line.Split('\t');
-                string Field(int i) => i < f.Length ? f[i] : string.Empty;
-                switch (f[0])
+                string[] columns = line.Split('\t');
+                string Field(int i) => i < columns.Length ? columns[i] : string.Empty;
+                switch (columns[0])
                 {
                     case "contact":
                         StandInContact contact = application.AddContact(Field(1), Field(2), Field(3));
@@ -42,10 +42,10 @@ namespace OfficeStandIn
                         contact.HomeTelephoneNumber = Field(5);
                         break;
                     case "distlist":
-                        application.AddDistList(Field(1), f.Skip(2).ToArray());
+                        application.AddDistList(Field(1), columns.Skip(2).ToArray());
                         break;
                     case "mail":
-                        string[] fields = f.Skip(4).Select(x => x.StartsWith("attach=", StringComparison.OrdinalIgnoreCase)
+                        string[] fields = columns.Skip(4).Select(x => x.StartsWith("attach=", StringComparison.OrdinalIgnoreCase)
                             ? "attach=" + Path.Combine(folder, x.Substring(7)) : x).ToArray();
                         application.AddMail(Field(1), Field(2), Field(3), fields);
                         break;
@@ -53,7 +53,7 @@ namespace OfficeStandIn
                         application.Store.AddExchangeEntry(Field(1), Field(2), Field(3), Field(4) == "list");
                         break;
                     default:
-                        throw new FormatException(path + ":" + number + ": unknown item kind " + f[0]);
+                        throw new FormatException(path + ":" + number + ": unknown item kind " + columns[0]);
                 }
             }
         }
