@@ -436,26 +436,26 @@ namespace Lorvolin.CA.OutlookIntegration2007.AddIn
         /// <summary>
         /// ContactConnector_NotifyGetOutlookContactNameList
         /// </summary>
-        /// <param name="callerNumber"></param>
-        private void ContactConnector_NotifyGetOutlookContactNameList(List<string> callerNumber)
+        /// <param name="callerNumbers"></param>
+        private void ContactConnector_NotifyGetOutlookContactNameList(List<string> callerNumbers)
         {
             DebugLog.Instance.Enter(MethodBase.GetCurrentMethod());
 
             // Duplicate numbers are removed first, so each distinct number gets exactly one entry
             // in the reply. Numbers without a match map to an empty string.
-            List<string> newCallerNumber = callerNumber.Distinct().ToList();
+            List<string> distinctCallerNumbers = callerNumbers.Distinct().ToList();
             Dictionary<string, string> dicCallerNameList = new Dictionary<string, string>();
-            foreach (string num in newCallerNumber)
+            foreach (string number in distinctCallerNumbers)
             {
                 // Retrieve the first matched contact name for the number
-                IContactContextMenu iContactContextMenu = GetFirstOutlookContactInfoByNumber(num);
+                IContactContextMenu iContactContextMenu = GetFirstOutlookContactInfoByNumber(number);
                 if (iContactContextMenu != null)
                 {
-                    dicCallerNameList[num] = iContactContextMenu.Name;
+                    dicCallerNameList[number] = iContactContextMenu.Name;
                 }
                 else
                 {
-                    dicCallerNameList[num] = string.Empty;
+                    dicCallerNameList[number] = string.Empty;
                 }
             }
 

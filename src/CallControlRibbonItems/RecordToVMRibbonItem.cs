@@ -100,25 +100,25 @@ namespace Lorvolin.CA.OutlookIntegration2007.CallControlRibbonItems
             if (this.currentCallControlInfo != null &&
                 this.currentCallControlInfo.CallControlButton != null)
             {
-                bool isVisibleStopButton = false;
+                bool isStopButtonEnabled = false;
                 // A button counts only when its key is present and it is visible and enabled. A
                 // missing key counts as false.
                 if (this.currentCallControlInfo.CallControlButton.ContainsKey(CallControlButtonType.StopVideoMail) &&
                     this.currentCallControlInfo.CallControlButton[CallControlButtonType.StopVideoMail].Visible)
                 {
-                    isVisibleStopButton = this.currentCallControlInfo.CallControlButton[CallControlButtonType.StopVideoMail].Enabled;
+                    isStopButtonEnabled = this.currentCallControlInfo.CallControlButton[CallControlButtonType.StopVideoMail].Enabled;
                 }
 
-                bool isVisibleRecordButton = false;
+                bool isRecordButtonEnabled = false;
                 if (this.currentCallControlInfo.CallControlButton.ContainsKey(CallControlButtonType.VideoMail) &&
                     this.currentCallControlInfo.CallControlButton[CallControlButtonType.VideoMail].Visible)
                 {
-                    isVisibleRecordButton = this.currentCallControlInfo.CallControlButton[CallControlButtonType.VideoMail].Enabled;
+                    isRecordButtonEnabled = this.currentCallControlInfo.CallControlButton[CallControlButtonType.VideoMail].Enabled;
                 }
 
                 // This equals stop OR record. For example, stop visible but disabled and record
                 // visible and enabled gives true.
-                result = isVisibleStopButton ? true : isVisibleRecordButton;
+                result = isStopButtonEnabled ? true : isRecordButtonEnabled;
             }
 
             DebugLog.Instance.Exit(System.Reflection.MethodBase.GetCurrentMethod());
